@@ -1,0 +1,427 @@
+using Lanmeria.TIProxyService.Lib.API.Proxy.DTO.KIM;
+using Lanmeria.TIProxyService.Lib.API.Proxy.DTO.KIM.Result;
+using Lanmeria.TIProxyService.Lib.DB.KIM.Model;
+using Lanmeria.TIProxyService.Lib.ENUM;
+
+using Microsoft.Win32;
+
+using Newtonsoft.Json;
+
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Mail;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+using TI.DataContextClasses.KIM;
+
+namespace TI.Dialogs.KIM
+{
+    /// <summary>
+    /// Interaktionslogik für MailViewEdit.xaml
+    /// </summary>
+    public partial class MailViewEdit : Window
+    {
+        internal MailWindowData MailData { get; private set; }
+        public MailViewEdit()
+        {
+            InitializeComponent();
+            MailData = new MailWindowData();
+            DataContext = MailData;
+        }
+
+        /// <summary>
+        /// Holds only the path; the file itself is read when the mail is sent, so it must still
+        /// exist at that time or it is skipped without notice.
+        /// </summary>
+        internal class Attachment
+        {
+            public string FileName { get; set; }
+        }
+        /// <summary>
+        /// One address line in To, Cc or Bcc. Changes are raised through INotifyPropertyChanged so
+        /// the colored status box and the display name follow the background check.
+        /// </summary>
+        internal class Recipient : INotifyPropertyChanged
+        {
+            public Recipient()
+            {
+
+            }
+            /// <summary>
+            /// NotDef means the address has not been checked yet, which starts a directory lookup
+            /// at once; any other status is taken as it is and no check is run.
+            /// </summary>
+            public Recipient(string address, string displayname, RecipientAddressCheck checkstatus) : this()
+            {
+                this.KimAddress = new DTO_KimAddress();
+                this.KimAddress.Address = address;
+                this.KimAddress.DisplayName = displayname;
+                // The field is set directly because going through the Address setter would run a
+                // second check.
+                this.address = address;
+                IsValid = checkstatus;
+                if (checkstatus == RecipientAddressCheck.NotDef)
+                {
+                    CheckKimAddress(address);
+                }
+            }
+            DTO_KimAddress kimAddress;
+            public DTO_KimAddress KimAddress
+            {
+                get
+                {
+                    return kimAddress;
+                }
+                private set
+                {
+                    kimAddress = value;
+                    if (PropertyChanged != null)
+                    {
+                        PropertyChanged(this, new PropertyChangedEventArgs("KimAddress"));
+                    }
+                }
+            }
+            public event PropertyChangedEventHandler PropertyChanged;
+            string address;
+            public string Address
+            {
+                get
+                {
+                    return address;
+                }
+                // Every edit of the text starts a new background check. Earlier checks are not
+                // cancelled, so if results come back out of order the last one to finish decides
+                // IsValid and KimAddress.
+                set
+                {
+                    address = value;
+                    CheckKimAddress(address);
+                    if (PropertyChanged != null)
+                    {
+                        PropertyChanged(this, new PropertyChangedEventArgs("Address"));
+                    }
+                }
+            }
+
+            private bool CheckIsValidMailAddress(string address)
+            {
+                try
+                {
+                    MailAddress m = new MailAddress(address);
+                    // MailAddress also accepts forms such as "Name <a@b>"; comparing the parsed
+                    // address with the input lets through only a bare address.
+                    return m.Address == address;
+                }
+                catch (FormatException)
+                {
+                    return false;
+                }
+            }
+
+            private void CheckKimAddress(string kimAdress)
+            {
+                if (CheckIsValidMailAddress(kimAdress))
+                {
+                    // Pending is set before the worker starts so the UI shows the yellow box while
+                    // the lookup runs.
+                    IsValid = RecipientAddressCheck.addressCheckLDAPPending;
+                    try
+                    {
+                        var worker = new BackgroundWorker();
+                        worker.DoWork += (x, y) =>
+                        {
+                            // This runs on a pool thread. RunWorkerCompleted is raised back on the
+                            // UI thread because the worker was created there, so the
+                            // PropertyChanged events below are raised on that thread.
+                            y.Result = ProxyClientFactory.Instance.CurrentClient.CheckKimAdress(new DTO_KimAddress() { Address = kimAdress });
+                        };
+                        worker.RunWorkerCompleted += (x, y) =>
+                        {
+                            // When the call throws, IsValid stays at Pending and KimAddress stays
+                            // unchanged.
+                            if (y.Error == null)
+                            {
+                                CheckKimAdressResult result = (CheckKimAdressResult)y.Result;
+                                switch (result.StatusCode)
+                                {
+                                    case KimStatusCode.addressChecked:
+                                        IsValid = RecipientAddressCheck.addressOK;
+                                        break;
+                                    case KimStatusCode.addressNotFound:
+                                        IsValid = RecipientAddressCheck.addressCheckLDAPNotFound;
+                                        break;
+                                    case KimStatusCode.addressCheckFailure:
+                                        IsValid = RecipientAddressCheck.addressCheckLDAPFailure;
+                                        break;
+                                    default:
+                                        IsValid = RecipientAddressCheck.addressCheckLDAPFailure;
+                                        break;
+                                }
+                                // A failed lookup still keeps the returned address, so it will be
+                                // sent; only an address reported as not found is dropped by the
+                                // null check in AsDTOKimMailMessage.
+                                if (IsValid == RecipientAddressCheck.addressOK
+                                    || IsValid == RecipientAddressCheck.addressCheckLDAPFailure)
+                                {
+                                    KimAddress = result.Address;
+                                }
+                                else
+                                {
+                                    KimAddress = null;
+                                }
+                            }
+                        };
+                        worker.RunWorkerAsync();
+                    }
+                    catch (Exception)
+                    {
+
+                    }
+
+                }
+                else
+                {
+                    IsValid = RecipientAddressCheck.addressCheckFormatFailure;
+                }
+            }
+
+
+            RecipientAddressCheck isValid;
+            public RecipientAddressCheck IsValid
+            {
+                get
+                {
+                    return isValid;
+                }
+                set
+                {
+                    isValid = value;
+                    if (PropertyChanged != null)
+                    {
+                        PropertyChanged(this, new PropertyChangedEventArgs("IsValid"));
+                    }
+                }
+            }
+        }
+        internal class MailWindowData
+        {
+            /// <summary>
+            /// Each list starts with one empty Recipient so the form shows an input line. Such an
+            /// entry has a null KimAddress and is left out when the message is built.
+            /// </summary>
+            public MailWindowData()
+            {
+                Attachments = new ObservableCollection<Attachment>();
+                Recipients = new ObservableCollection<Recipient>();
+                Recipients.Add(new Recipient());
+                Cc =  new ObservableCollection<Recipient>();
+                Cc.Add(new Recipient());
+                Bcc = new ObservableCollection<Recipient>();
+                Bcc.Add(new Recipient());
+
+            }
+            /// <summary>
+            /// The message argument is ignored; use LoadFromDTOKimMailMessage to fill the fields.
+            /// </summary>
+            public MailWindowData(DTO_KimMailMessage dTO_KimMailMessage) : this()
+            {
+                
+            }
+            public string MailId { get; set; }
+            public DTO_KimAccountBase KimAccountBase { get; set; }
+            public ObservableCollection<Recipient> Recipients { get; private set; }
+            public ObservableCollection<Recipient> Cc { get; private set; }
+            public ObservableCollection<Recipient> Bcc { get; private set; }
+            public ObservableCollection<Attachment> Attachments { get; private set; }
+            public string Subject { get; set; }
+            public string BodyText { get; set; }
+            public void LoadFromDTOKimMailMessage(DTO_KimMailMessageBase kimMailMessage)
+            {
+                MailId = kimMailMessage.MailId;
+                Subject = kimMailMessage.Subject;
+                BodyText = kimMailMessage.Body;
+                // Only the To list is loaded; Cc and Bcc keep their single empty entry. If
+                // RecipientAddress is null, the empty To entry stays as well.
+                if (kimMailMessage.RecipientAddress != null)
+                {
+                    Recipients.Clear();
+                    foreach (DTO_KimAddress r in kimMailMessage.RecipientAddress)
+                    {
+                        Recipients.Add(new Recipient(r.Address, r.DisplayName, RecipientAddressCheck.NotDef));
+                    }
+                }
+
+
+            }
+            /// <summary>
+            /// Throws if KimAccountBase has not been set. The message is always built as an
+            /// outgoing draft; btnSend_Click moves it to readyToSend later.
+            /// </summary>
+            public DTO_KimMailMessageBase AsDTOKimMailMessage()
+            {
+                DTO_KimMailMessageBase result = new DTO_KimMailMessageBase
+                {
+                    MailId = this.MailId,
+                    Status = KimMailMessageStatus.draft,
+                    Direction = KimMailMessageDirection.outgoing,
+                    AccountId = KimAccountBase.AccountId,
+                    SenderAddress = new DTO_KimAddress() { Address = KimAccountBase.KimAddress },
+                    Subject = this.Subject,
+                    Body = this.BodyText,
+                };
+                result.RecipientAddress = new List<DTO_KimAddress>();
+                foreach (Recipient recipient in this.Recipients)
+                {
+                    if (recipient.KimAddress != null) 
+                    {
+                        result.RecipientAddress.Add(recipient.KimAddress);
+                    }
+                }
+                result.BCCAddress = new List<DTO_KimAddress>();
+                foreach (Recipient recipient in this.Bcc)
+                {
+                    if (recipient.KimAddress != null)
+                    {
+                        result.BCCAddress.Add(recipient.KimAddress);
+                    }
+                }
+                result.CCAddress = new List<DTO_KimAddress>();
+                foreach (Recipient recipient in this.Cc)
+                {
+                    if (recipient.KimAddress != null)
+                    {
+                        result.CCAddress.Add(recipient.KimAddress);
+                    }
+                }                return result;
+            }
+
+        }
+
+        private void lvAttachments_Drop(object sender, DragEventArgs e)
+        {
+            // "FileNameW" is the Unicode file-name format. The cast returns null if the drop
+            // carries no files, and files.Length then throws.
+            string[] files = ((string[])e.Data.GetData("FileNameW"));
+            for (int i = 0; i < files.Length; i++)
+            {
+                string fn = files[i];
+                // A path already in the list is skipped, so dropping the same file twice keeps a
+                // single entry.
+                if (MailData.Attachments.Where(x => x.FileName == fn).Count() == 0)
+                {
+                    MailData.Attachments.Add(new Attachment() { FileName = fn });
+                }
+            }
+        }
+
+        private void btnSend_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // Serializes the whole window data, including every address, to the trace output.
+                Trace.WriteLine(JsonConvert.SerializeObject(MailData));
+                DTO_KimMailMessageBase mailMessageBase = MailData.AsDTOKimMailMessage();
+                NewKimMailResult result = ProxyClientFactory.Instance.CurrentClient.NewKimMail(mailMessageBase);
+                if (result.StatusCode == KimStatusCode.messageSaved)
+                {
+                    // The id given by the server is stored before the attachment upload, because
+                    // each attachment is linked to the mail through this id.
+                    MailData.MailId = result.MailMessage.MailId;
+                    foreach (Attachment a in MailData.Attachments)
+                    {
+                        if (File.Exists(a.FileName))
+                        {
+                            DTO_KimMailAttachmentData attachment = new DTO_KimMailAttachmentData();
+                            attachment.Filename = Path.GetFileName(a.FileName);
+                            attachment.MailID = MailData.MailId;
+                            // The whole file is held in memory, together with its Base64 copy,
+                            // which is about 4/3 the size; for a 3 MB file that is about 4 MB of
+                            // text.
+                            byte[] ByteArray = File.ReadAllBytes(a.FileName);
+                            attachment.DataBase64 = Convert.ToBase64String(ByteArray);
+                            attachment.Size = ByteArray.Length;
+                            // The upload result is not checked, so a failed upload does not stop
+                            // the send.
+                            ProxyClientFactory.Instance.CurrentClient.UploadAttachment(attachment);
+                        }
+                    }
+                    // The status must be readyToSend before SendMail is called. If either step
+                    // fails without a message, the window stays open and the draft stays saved.
+                    var check = ProxyClientFactory.Instance.CurrentClient.SetMailStatus(result.MailMessage.MailId, KimMailMessageStatus.readyToSend);
+                    if (check.StatusCode == KimStatusCode.mailStatusSet)
+                    {
+                        KimResultBase sendResult = ProxyClientFactory.Instance.CurrentClient.SendMail(result.MailMessage.MailId);
+                        if (sendResult.StatusCode == KimStatusCode.mailSent)
+                        {
+                            this.Close();
+                        }
+                        else
+                        {
+                            MessageBox.Show("Fehler beim senden!\r\n" + sendResult.Status + "\r\n" + sendResult.ExceptionText);
+                        }
+                    }
+
+                }
+            }
+            catch (Exception)
+            { throw; }
+        }
+
+        private void btnAttachmentRemove_Click(object sender, RoutedEventArgs e)
+        {
+            // The button sits inside a row template, so its DataContext is the Attachment of that
+            // row.
+            Attachment attachment = (Attachment)((Button)e.Source).DataContext;
+            MailData.Attachments.Remove(attachment);
+        }
+
+        private void lvAttachments_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            object selectedvalue = ((ListView)e.Source).SelectedValue;
+            if (selectedvalue != null)
+            {
+                // Opens the file in the program the shell associates with it.
+                Process.Start(((Attachment)selectedvalue).FileName);
+            }
+        }
+
+        private void lvAttachments_DragEnter(object sender, DragEventArgs e)
+        {
+            if (e.Data.GetDataPresent(DataFormats.FileDrop))
+            {
+                e.Effects = DragDropEffects.Copy;
+            }
+            else
+            {
+                e.Effects = DragDropEffects.None;
+            }
+        }
+
+        private void miNeueDateiAnlage_Click(object sender, RoutedEventArgs e)
+        {
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            if (openFileDialog.ShowDialog() == true)
+            {
+                string[] files = openFileDialog.FileNames;
+                for (int i = 0; i < files.Length; i++)
+                {
+                    string fn = files[i];
+                    // Checks openFileDialog.FileName, which is only the first selected file, and
+                    // not fn.
+                    if (File.Exists(openFileDialog.FileName) && MailData.Attachments.Where(x => x.FileName == fn).Count() == 0)
+                    {
+                        MailData.Attachments.Add(new Attachment() { FileName = fn });
+                        
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,29 @@
+namespace Lanmeria.TIProxyService.Lib.API.Proxy.DTO.SIGN.Json
+{
+	/// <summary>
+	/// Outcome of signing one document.
+	/// </summary>
+	public class SignDocumentsResult
+	{
+		/// <summary>
+		/// Success
+		/// </summary>
+		public bool Ok { get; set; }
+		/// <summary>
+		/// Error Message wenn ok == false
+		/// </summary>
+		public string Error { get; set; }
+		/// <summary>
+		/// Signed File Content
+		/// </summary>
+		public byte[] SignedFileContent { get; set; }
+		/// <summary>
+		/// Signer der SMC-B wenn ok == true
+		/// </summary>
+		public string Signer { get; set; }
+		/// <summary>
+		/// ICCSN der SMC-B wenn ok == true
+		/// </summary>
+		public string ICCSN { get; set; }
+	}
+}

@@ -1,0 +1,14 @@
+using Lanmeria.TIProxyService.Lib.API.Proxy.DTO.SIGN.Json;
+
+namespace Lanmeria.TIProxyService.Lib.API.Proxy.DTO.SIGN.Json
+{
+    /// <summary>
+    /// Error reply from a verification call.
+    /// </summary>
+    public class VerifyError
+    {
+        public bool Ok { get; set; }
+        public int StatusCode { get; set; }
+        public string ExceptionText { get; set; }
+    }
+}
