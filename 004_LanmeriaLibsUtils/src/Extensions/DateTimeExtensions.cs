@@ -17,9 +17,8 @@ namespace Lanmeria.Libs.Utils.Extensions
 			// and not turned into UTC.
 			DateTime dateTime = new DateTime(1970, 1, 1);
 			TimeSpan timeSpan = new TimeSpan(value.Ticks - dateTime.Ticks);
-			// Convert.ToInt32 rounds and throws after 2038-01-19, even though the result type is
-			// long.
-			return Convert.ToInt32(timeSpan.TotalSeconds);
+			// Convert.ToInt64 rounds to whole seconds.
+			return Convert.ToInt64(timeSpan.TotalSeconds);
 		}
 
 	}

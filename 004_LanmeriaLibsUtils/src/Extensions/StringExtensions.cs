@@ -20,11 +20,11 @@ namespace Lanmeria.Libs.Utils.Extensions
 		}
 
 		/// <summary>
-		/// date as the card data writes it: yyyyMMdd or yyyyMMddHHmmss
+		/// date as the card data writes it: yyyyMMdd, yyyyMMddHHmm or yyyyMMddHHmmss
 		/// </summary>
 		public static DateTime ParseReverseDateTimeString(this string value)
 		{
-			return DateTime.ParseExact(value, new[] { "yyyyMMdd", "yyyyMMddHHmmss" }, CultureInfo.InvariantCulture, DateTimeStyles.None);
+			return DateTime.ParseExact(value, new[] { "yyyyMMdd", "yyyyMMddHHmm", "yyyyMMddHHmmss" }, CultureInfo.InvariantCulture, DateTimeStyles.None);
 		}
 
 		/// <summary>
