@@ -433,8 +433,7 @@ namespace LanmeRia.EAUBundle
                 // FestgestelltAm is required in practice, because DateTime.Parse throws on null or
                 // invalid text. Only the date part is kept.
                 condition.AddExtension("http://hl7.org/fhir/StructureDefinition/condition-assertedDate", new FhirDateTime(DateTime.Parse(data.FestgestelltAm).ToString("yyyy-MM-dd")));
-                // Krankengeld may be null here because of "?.". It is dereferenced without a check
-                // at the composition type below.
+                // Krankengeld may be null here because of "?."; absent counts the same as not set.
                 if (data.Krankengeld?.SiebteWoche == "1")
                 {
                     condition.AddExtension("https://fhir.kbv.de/StructureDefinition/KBV_EX_EAU_7_weeks",
@@ -506,7 +505,7 @@ namespace LanmeRia.EAUBundle
                 // coding fixes the form type e010.
                 if (data.Erstbescheinigung == "1")
                 {
-                    if (data.Krankengeld.Endbescheinigung == "1")
+                    if (data.Krankengeld?.Endbescheinigung == "1")
                     {
                         composition.Type.Coding.Add(new Coding("https://fhir.kbv.de/CodeSystem/KBV_CS_EAU_AU_Type", "ERST_END"));
                     }
@@ -515,7 +514,7 @@ namespace LanmeRia.EAUBundle
                 }
                 else
                 {
-                    if (data.Krankengeld.Endbescheinigung == "1")
+                    if (data.Krankengeld?.Endbescheinigung == "1")
                     {
                         composition.Type.Coding.Add(new Coding("https://fhir.kbv.de/CodeSystem/KBV_CS_EAU_AU_Type", "FOLGE_END"));
                     }

@@ -21,13 +21,23 @@ namespace LanmeRia.FHIRBundle
             PATIENT = 1,
             ARZT = 2,
             DIAG = 3,
-            PROZ = 4
+            PROZ = 4,
+
+            fhir_patient = 5,
+            fhir_doctors = 6,
+            fhir_practice = 7,
+
+            Patient = 8,
+            Practitioner = 9,
+            Organization = 10
         }
 
         public enum TableIDFlag
         {
             KEY = 0,
-            IDNR = 1
+            IDNR = 1,
+            AddIKNRHash = 2,
+            PADAT = 3
         }
 
         /// <summary>
