@@ -53,8 +53,7 @@ namespace Lanmeria.TIProxyService.Lib
                 Handlungsanweisung = "Die eGK ist fehlerhaft/defekt. Bitte setzen Sie sich mit Ihrer Krankenversicherung in Verbindung"
             }
             );
-            // This entry sets no Code array, so the lambda in GetHAW would meet a null Code here
-            // when reached.
+            // This entry sets no Code array, so GetHAW never returns it.
             errorCodes.Add(new ErrorCode()
             {
 
@@ -100,7 +99,7 @@ namespace Lanmeria.TIProxyService.Lib
         /// </summary>
         public static string GetHAW(int code)
         {
-            return new ErrorCodes().errorCodes.Where(_ => _.Code.Any(c => c.Equals(code))).FirstOrDefault()?.Handlungsanweisung;
+            return new ErrorCodes().errorCodes.Where(_ => _.Code?.Any(c => c.Equals(code)) == true).FirstOrDefault()?.Handlungsanweisung;
         }
     }
 }

@@ -54,8 +54,7 @@ namespace Lanmeria.TIProxyService.Lib
                 {
                     if (f.Name.Equals(p.Key))
                     {
-                        // None of the declared public fields is DateTime, so in practice every
-                        // match takes the string branch.
+                        // DateTime fields are declared by subclasses such as CardEventArgs.
                         if (f.FieldType == typeof(DateTime))
                         {
                             DateTime dt;

@@ -17,10 +17,20 @@ namespace Lanmeria.TIProxyService.Lib.ConnectorClasses
 
 		public System.Collections.Generic.List<Endpoint> ConnectedEndpoints;
 
+		/// <summary>
+		/// Registration state of a connector service endpoint.
+		/// </summary>
+		public enum ConnectorEndpointStatus
+		{
+			OK = 0,
+			ServiceNotRegisterd = 1,
+			ServiceVersionNotSupported = 2,
+		}
+
 		public class Endpoint
 		{
 			public string Name { get; set; }
-			public EPLResult Status { get; set; }
+			public ConnectorEndpointStatus Status { get; set; }
 			public string Version { get; set; }
 		}
 

@@ -22,7 +22,7 @@ namespace Lanmeria.TIProxyService.Lib.API.Proxy.DTO.KIM
 
         public DTO_KimAccountBase(KimMailAccount mailAccount):this()
         {
-            AccountId = mailAccount.Id.ToString();
+            AccountId = mailAccount.Id?.ToString();
             KimAddress = mailAccount.KimAddress;
             UseForEAU = mailAccount.UseForEAU;
             MailSignature = mailAccount.MailSignature;

@@ -13,9 +13,9 @@ namespace Lanmeria.TIProxyService.Lib.API.Proxy.DTO.KIM
         }
         public DTO_KimMailAttachment(KimMailAttachment kimMailAttachment):this()
         {
-            AttachmentID = kimMailAttachment.Id.ToString();
+            AttachmentID = kimMailAttachment.Id?.ToString();
             Filename = kimMailAttachment.FileName;
-            MailID = kimMailAttachment.MailId.ToString();
+            MailID = kimMailAttachment.MailId?.ToString();
             // Uses the real length of the loaded data when it is present, otherwise the stored
             // Size value.
             Size = kimMailAttachment.Data != null ? kimMailAttachment.Data.Length : kimMailAttachment.Size;

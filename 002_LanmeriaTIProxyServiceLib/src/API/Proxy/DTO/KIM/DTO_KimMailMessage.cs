@@ -18,7 +18,7 @@ namespace Lanmeria.TIProxyService.Lib.API.Proxy.DTO.KIM
 
         public DTO_KimMailMessageBase(KimMailMessage kimMailMessage):this()
         {
-            MailId = kimMailMessage.Id.ToString();
+            MailId = kimMailMessage.Id?.ToString();
             // The account may be absent; in that case AccountId is null.
             AccountId = kimMailMessage.KimMailAccount?.Id?.ToString();
             // From, To, Cc and Bcc are used without null checks, so they must be present on the

@@ -1,0 +1,7 @@
+namespace Lanmeria.TIProxyService.Lib.API.Proxy.DTO.ERP
+{
+    public enum PrescriptionStatus
+    {
+        Live = 0,
+    }
+}
