@@ -1,5 +1,6 @@
 using Hl7.Fhir.Utility;
 using Lanmeria.Libs.Utils;
+using Serilog;
 using System;
 using System.Diagnostics;
 using System.Windows;
@@ -137,7 +138,7 @@ namespace TI
                     }
 
                     // With no single-module option, the full window opens on the VSDM module.
-                    if (sw.OnlyMode == TI.MainWindow.TILicModule.lmNULL) {
+                    if (sw.OnlyMode == TI.MainWindow.TILicModule.lmNotDef) {
                         sw.CurrentActiveModule = TI.MainWindow.TILicModule.lmVSDM;
                     }
 

@@ -309,7 +309,7 @@ namespace TI {
 
                     this.comfortSignatureStatus = (ComfortSignatureStatusEnum)resultValues.value.Result.ComfortSignatureStatus;
                     if( resultValues.value.Result.SessionInfo != null)
-                        this.signatureMode = (SignatureModeEnum)resultValues.value.Result.SignatureMode;
+                        this.signatureMode = (SignatureModeEnum)resultValues.value.Result.SessionInfo.SignatureMode;
                     SignaturModeStatus = "Signatur-Modus:";
                     switch (comfortSignatureStatus)
                     {

@@ -671,10 +671,9 @@ namespace TI
 
         #region Cards
         /// <summary>
-        /// Rebuilds both card lists from the connector. CurrentCards is cleared right away, but new
-        /// items are added later through queued dispatcher calls, so the list is briefly empty.
+        /// Rebuilds both card lists from the connector. Both lists are cleared right away, but new
+        /// items are added later through queued dispatcher calls, so they are briefly empty.
         /// SMC-B, eGK and unknown cards go to CurrentCards, and HBA cards go to CurrentHBA.
-        /// CurrentHBA is not cleared here.
         /// </summary>
         private void UpdateCards()
         {
@@ -682,6 +681,7 @@ namespace TI
             {
                 var cards = this.ProxyServiceClient.ConnectorCards();
                 GetStatusContext.CurrentCards.Clear();
+                GetStatusContext.CurrentHBA.Clear();
                 var cr = JsonConvert.DeserializeObject<ResultValue>(cards);
                 if (cr != null && cr.valid)
                 {
@@ -923,9 +923,9 @@ namespace TI
 
         /// <summary>
         /// External start modes are checked in a fixed order: sign, then verify, then sick-note
-        /// signing, then new mail. Only the first parameter that is set runs, and every mode shuts
-        /// the application down afterwards. Sign and verify pass their result as exit code 0 or -1.
-        /// Sick-note signing and mail always exit with 0.
+        /// signing, then prescription signing, then new mail. Only the first parameter that is set
+        /// runs, and every mode shuts the application down afterwards. Sign and verify pass their
+        /// result as exit code 0 or -1. Sick-note and prescription signing and mail always exit with 0.
         /// </summary>
         private async void Window_Loaded(object sender, RoutedEventArgs e)
         {
@@ -953,6 +953,18 @@ namespace TI
             {
                 var wnd = new Dialogs.EAU.EAUSignWindow();
                 wnd.EAUIPCName = this.EAUIPCName;
+                wnd.Owner = this;
+
+                wnd.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                wnd.ShowDialog();
+
+                Application.Current.Shutdown(0);
+            }
+            else
+                if (!String.IsNullOrEmpty(this.ERPIPCName))
+            {
+                var wnd = new Dialogs.ERP.ERPSignWindow();
+                wnd.EAUIPCName = this.ERPIPCName;
                 wnd.Owner = this;
 
                 wnd.WindowStartupLocation = WindowStartupLocation.CenterOwner;

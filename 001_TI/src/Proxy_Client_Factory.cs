@@ -125,7 +125,7 @@ namespace TI
 
         public class Value
         {
-            public object  Result;
+            public dynamic Result;
             public bool    Valid;
             public Error   Error;
         }

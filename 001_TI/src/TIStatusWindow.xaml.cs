@@ -104,7 +104,7 @@ namespace TI
             try {
                 // Uses the factory's current client rather than the _proxyClient passed to
                 // ShowTIStatus.
-                var result = ResultValue.ResultValueFromString(Lanmeria.TIProxyServiceClient.ProxyClientFactory.Instance.CurrentClient.ConnectorInit(0));
+                var result = ResultValue.ResultValueFromString(ProxyClientFactory.Instance.CurrentClient.ConnectorInit(0));
                 if (result != null && result.valid) {
                     MessageBox.Show(result.value.Result.ToString());
                 }

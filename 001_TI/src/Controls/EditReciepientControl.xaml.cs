@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using TI.Dialogs.KIM;
-using TI.Dialogs.KIM.MailViewEdit;
+using static TI.Dialogs.KIM.MailViewEdit;
 
 namespace TI.Controls
 {

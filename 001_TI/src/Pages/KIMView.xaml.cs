@@ -138,7 +138,7 @@ namespace TI.Pages
 
                         }
 
-                        (s as BackgroundWorker).ReportProgress(100 / DataC.Accounts.Count * (++loopCnt));
+                        (s as BackgroundWorker).ReportProgress(100 * (++loopCnt) / DataC.Accounts.Count);
 
 
                     }

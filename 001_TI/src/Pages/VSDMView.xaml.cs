@@ -711,7 +711,7 @@ namespace TI.Pages
                 }
                 else
                 {
-                    if (ClientSettings.kartendaten_Filter == KartendatenFilter.AKTUELLES_QUARTAL)
+                    if (ClientSettings.kartendaten_Filter == Kartendaten_Filter.AKTUELLES_QUARTAL)
                     {
                         //Alle Kartendaten aus der Datenbank der Arztsoftware holen
                         cards = await ProxyServiceClient.FetchCardDataAsync(DateTools.QuartalFromDate(DateTime.Now).Item2);
