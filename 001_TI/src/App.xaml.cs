@@ -62,9 +62,10 @@ namespace TI
                 if (commandlineParser.IsOptionSet("?")) {
                     MessageBox.Show("TI Aufrufparameter");
                     Application.Current.Shutdown();
+                    return;
                 }
                 
-                MainWindow sw = new MainWindow();
+                MainWindow sw = new MainWindow(commandlineParser.GetOptionValue("WPID"));
                 if (Lanmeria.Libs.Utils.Lizenz.IsSubFlagSet("kim")) {
                     sw.LizenzedModules |= TI.MainWindow.TILicModule.lmKIM;
                 }
@@ -134,7 +135,7 @@ namespace TI
                         path = System.IO.Path.GetDirectoryName(path);
                         string extension = System.IO.Path.GetExtension(filename);
                         filename = System.IO.Path.GetFileNameWithoutExtension(filename) + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + extension;
-                        sw.DataFileName = $"{path}{System.IO.Path.DirectorySeparatorChar}{filename}";
+                        sw.DataFileName = System.IO.Path.Combine(path, filename);
                     }
 
                     // With no single-module option, the full window opens on the VSDM module.

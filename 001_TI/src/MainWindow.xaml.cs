@@ -245,7 +245,7 @@ namespace TI
         /// the property setters read GetStatusContext. The settings are loaded before the workplace
         /// id check because they provide the fallback id.
         /// </summary>
-        public MainWindow()
+        public MainWindow(string wpid)
         {
             // Initialize DataContext
             DataContext = new DataContextClasses.MainWindowStatusContext();
@@ -257,10 +257,9 @@ namespace TI
 
             this.ClientSettings = TIClientSettingsLoader.LoadSettings();
 
-            // Currentwpid is still empty at this point in construction, so in practice the id
-            // comes from the settings. With no id at all, no proxy connection is started, and a
-            // warning is shown instead.
-            string tempwpid = this.Currentwpid;
+            // The id given with -WPID counts first, else the id comes from the settings. With no
+            // id at all, no proxy connection is started, and a warning is shown instead.
+            string tempwpid = wpid;
             if (string.IsNullOrEmpty(tempwpid))
                 tempwpid = this.ClientSettings.WorkplaceID;
 
@@ -673,7 +672,7 @@ namespace TI
         /// <summary>
         /// Rebuilds both card lists from the connector. Both lists are cleared right away, but new
         /// items are added later through queued dispatcher calls, so they are briefly empty.
-        /// SMC-B, eGK and unknown cards go to CurrentCards, and HBA cards go to CurrentHBA.
+        /// SMC-B, eGK, KVK and unknown cards go to CurrentCards, and HBA cards go to CurrentHBA.
         /// </summary>
         private void UpdateCards()
         {
@@ -692,6 +691,7 @@ namespace TI
                         {
                             case CardTypeEnum.SMCB:
                             case CardTypeEnum.EGK:
+                            case CardTypeEnum.KVK:
                             case CardTypeEnum.Unknown:
                                 this.Dispatcher.BeginInvoke(new Action(() =>
                                 {

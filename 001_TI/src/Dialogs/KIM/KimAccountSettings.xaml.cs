@@ -65,7 +65,8 @@ namespace TI.Dialogs.KIM
 
         private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            
+            if (lbAccounts.SelectedItem is KimAccountViewDC.DCKimAccount dckim)
+                dckim.KimAccountPassword = ((PasswordBox)sender).SecurePassword;
         }
 
         private void lbAccounts_SelectionChanged(object sender, SelectionChangedEventArgs e)

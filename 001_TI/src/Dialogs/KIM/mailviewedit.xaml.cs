@@ -374,6 +374,16 @@ namespace TI.Dialogs.KIM
             { throw; }
         }
 
+        private void btnKimAddressSearch_Click(object sender, RoutedEventArgs e)
+        {
+            KimLDAPSuche dialog = new KimLDAPSuche();
+            dialog.Owner = this;
+            // The button's Tag holds the list (To or Bcc) that the chosen address is added to; as
+            // in EditReciepientControl it is marked addressOK and goes to the top.
+            if (dialog.ShowDialog() == true && !string.IsNullOrEmpty(dialog.Result.KimAddress))
+                ((ObservableCollection<Recipient>)((Button)sender).Tag).Insert(0, new Recipient(dialog.Result.KimAddress, dialog.Result.PraxisKlinik, RecipientAddressCheck.addressOK));
+        }
+
         private void btnAttachmentRemove_Click(object sender, RoutedEventArgs e)
         {
             // The button sits inside a row template, so its DataContext is the Attachment of that

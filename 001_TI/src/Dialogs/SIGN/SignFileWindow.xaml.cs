@@ -193,6 +193,7 @@ namespace TI.Dialogs.SIGN
         {
             // The wait dialog is created before the try so the finally block can always close it.
             WaitDlg waitDlg = WaitDlg.ShowWaitDlg(this, "Signieren wird ausgeführt", "Signieren wird ausgeführt\r\nBitte den Anweisungen im Kartenleserdisplay folgen");
+            bool signed = false;
             try
             {
                 btnSign.IsEnabled = false;
@@ -216,6 +217,7 @@ namespace TI.Dialogs.SIGN
                     {
                         if (sfr.StatusCode == 0)
                         {
+                            signed = true;
                             // A zero status code means success and clears any earlier error in the
                             // file.
                             sfr.SignFileParams.SignError = null;
@@ -244,8 +246,8 @@ namespace TI.Dialogs.SIGN
                 waitDlg.Close();
             }
             // The window closes after every attempt, successful or not, so a single launch signs
-            // only once.
-            this.Close();
+            // only once; the dialog result tells the caller whether signing succeeded.
+            this.DialogResult = signed;
         }
         private void Window_Closing(object sender, CancelEventArgs e)
         {
