@@ -45,7 +45,7 @@ namespace Lanmeria.Tests
             string dir = Path.GetDirectoryName(new Uri(typeof(StandInFixture).Assembly.CodeBase).LocalPath);
             string exe = Path.GetFullPath(Path.Combine(dir, "..", "..", "..", "..", "stubs", "TIProxyService", "bin", new DirectoryInfo(dir).Parent.Name, "net48", "TIProxyService.exe"));
             bool mono = Type.GetType("Mono.Runtime") != null;
-            standIn = Process.Start(new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\"" : "") { UseShellExecute = false, RedirectStandardOutput = true });
+            standIn = Process.Start(new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\"" : "") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true });
             string line;
             while ((line = standIn.StandardOutput.ReadLine()) != null && !line.Contains("listening")) { }
             if (line == null)
@@ -67,6 +67,9 @@ namespace Lanmeria.Tests
             Client.UnRegisterClient();
         }
 
+        /// <summary>Types a line on the stand-in's console.</summary>
+        public void TypeLine(string line) => standIn.StandardInput.WriteLine(line);
+
         public void Dispose()
         {
             // The channel ends with the stand-in; ProxyClient's finalizer would Close() it, which
@@ -85,10 +88,12 @@ namespace Lanmeria.Tests
         }
 
         readonly ProxyClient client;
+        readonly StandInFixture standIn;
 
         public ClientTests(StandInFixture fixture)
         {
             client = fixture.Client;
+            standIn = fixture;
         }
 
         static ResultValue Result(string json)
@@ -183,11 +188,34 @@ namespace Lanmeria.Tests
             var kvk = Result(await client.ConnectorReadCardAsync(new Dictionary<string, string> { { "kvkhandle", "KVK-1" } }));
             Assert.Equal("ReadKVKResponse", kvk.ValueResultType);
             var kvkData = new KVKKartenDaten(kvk.value.Result.KVK.ToString()).KvkDaten;
-            Assert.Equal(("Max", "Mustermann", "1234567890", "01021970"), (kvkData.Vorname, kvkData.Familienname, kvkData.Versichertennummer, kvkData.Geburtsdatum));
+            Assert.Equal(("Jörg", "Kühn", "1234567890", "01021970"), (kvkData.Vorname, kvkData.Familienname, kvkData.Versichertennummer, kvkData.Geburtsdatum));
 
             Assert.Equal("Mustermann", client.ReadCardData("X110411675").Name);
             Assert.Equal("X110411675", (await client.FetchCardDataAsync(new DateTime(1000, 1, 1))).Single().VersichertenID);
             Assert.Equal("Erika", (await client.FetchCardInfoAsync(new DateTime(1000, 1, 1))).Single().Vorname);
+        }
+
+        [Fact]
+        public void CardPulledAndPutBack_RaisesCardRemovedAndListsIt()
+        {
+            var removed = new ConcurrentQueue<CardEventArgs>();
+            EventHandler<CardEventArgs> onRemoved = (s, e) => removed.Enqueue(e);
+            client.CardRemoved += onRemoved;
+            client.RegisterClient("WP1");
+            try
+            {
+                standIn.TypeLine("remove KVK-1");
+                WaitFor(() => removed.Count == 1);
+                Assert.Equal(("KVK-1", "KVK"), (removed.Single().CardHandle, removed.Single().CardType));
+                Assert.DoesNotContain("KVK-1", client.ConnectorCards());
+            }
+            finally
+            {
+                standIn.TypeLine("insert KVK-1");
+                WaitFor(() => client.ConnectorCards().Contains("KVK-1"));
+                client.UnRegisterClient();
+                client.CardRemoved -= onRemoved;
+            }
         }
 
         [Theory]

@@ -1,6 +1,7 @@
 // Plain stand-in for the TI proxy service (see Program.cs): the operations of ProxyClientTransfer,
 // answered in the shapes the client's windows read.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -44,13 +45,23 @@ namespace TIProxyServiceStandIn
         public string Vorname, Nachname, Geburtsdatum, Kostentraeger, KostentraegerName;
     }
 
+    /// <summary>A prescription of cards.json; Bundle is its FHIR bundle as XML.</summary>
+    public class Prescription : ERPData
+    {
+        public Prescription(string prescriptionId) : base(prescriptionId) { }
+
+        public string Bundle { set => BundleXML = Encoding.UTF8.GetBytes(value); }
+    }
+
     public class StandInData
     {
         public string Mandant, ClientSystemId;
         public DTO_ConnectorProductInformation Connector;
         public List<Card> Cards;
         public List<DTO_LDAPSearch> Directory;
-        public List<ERPData> Prescriptions;
+        public List<Prescription> Prescriptions;
+        /// <summary>The KIM accounts the service knows: address and saved password (null: none saved).</summary>
+        public Dictionary<string, string> KimAccounts;
     }
 
     /// <summary>
@@ -64,6 +75,8 @@ namespace TIProxyServiceStandIn
         readonly StandInData data;
         readonly DateTime started = DateTime.Now;
         readonly Dictionary<string, string> workplaces = new Dictionary<string, string>();
+        readonly ConcurrentDictionary<string, ProxyClientTransferCallback> callbacks = new ConcurrentDictionary<string, ProxyClientTransferCallback>();
+        readonly ConcurrentDictionary<string, Card> removed = new ConcurrentDictionary<string, Card>();
         readonly Dictionary<string, PinStatusEnum> pins = new Dictionary<string, PinStatusEnum>();
         readonly Dictionary<string, DateTime> comfortSignatures = new Dictionary<string, DateTime>();
         readonly Dictionary<string, Tuple<Card, DateTime>> signatures = new Dictionary<string, Tuple<Card, DateTime>>();
@@ -82,12 +95,21 @@ namespace TIProxyServiceStandIn
                 erp.CreateDate = started;
                 erp.StatusText = "erstellt";
             }
+            foreach (var account in data.KimAccounts)
+            {
+                string id = NewKimAccount(new DTO_KimAccount { KimAddress = account.Key }).KimAccounts[0].AccountId;
+                if (account.Value != null)
+                    passwords[id] = account.Value;
+            }
         }
 
         /// <summary>The workplace the calling client registered, or null.</summary>
         string Workplace => workplaces.TryGetValue(OperationContext.Current.SessionId, out var workplace) ? workplace : null;
 
-        Card Card(string handle) => data.Cards.FirstOrDefault(c => c.CardHandle == handle);
+        /// <summary>The cards in the terminals: those of cards.json that are not taken out.</summary>
+        IEnumerable<Card> Cards => data.Cards.Where(c => !removed.ContainsKey(c.CardHandle));
+
+        Card Card(string handle) => Cards.FirstOrDefault(c => c.CardHandle == handle);
 
         static string Param(ClientTransferParams p, string key) => p?.P != null && p.P.TryGetValue(key, out var v) ? v : null;
 
@@ -106,19 +128,51 @@ namespace TIProxyServiceStandIn
                 workplaces[OperationContext.Current.SessionId] = workplace;
             }
             // The registration result, the connector status and the cards in the terminals reach
-            // the client as callbacks, as they would after a real registration.
+            // the client as callbacks, as they would after a real registration; later card events
+            // too (MoveCard).
             var callback = OperationContext.Current.GetCallbackChannel<ProxyClientTransferCallback>();
             callback.ProxyMessage((int)ProxyMessageEventType.FromProxy, (int)StatusMessageReason.smrClientRegister, JsonConvert.SerializeObject(response));
             if (response.Status == RegisterClientStatus.OK)
             {
+                string session = OperationContext.Current.SessionId;
+                callbacks[session] = callback;
                 callback.ProxyMessage((int)ProxyMessageEventType.FromProxy, (int)StatusMessageReason.smrConnectorInit, JsonConvert.SerializeObject(ConnectorStatus()));
-                foreach (var card in data.Cards)
-                    callback.ProxyMessage((int)ProxyMessageEventType.FromConnector, 0, CardEvent("CARD/INSERTED", card));
+                foreach (var card in Cards)
+                    callback.ProxyMessage((int)ProxyMessageEventType.FromConnector, 0, CardEvent("CARD/INSERTED", card, session));
             }
             return Result("RegisterClientResponse", response);
         }
 
-        public void UnRegisterClient() => workplaces.Remove(OperationContext.Current.SessionId);
+        public void UnRegisterClient()
+        {
+            workplaces.Remove(OperationContext.Current.SessionId);
+            callbacks.TryRemove(OperationContext.Current.SessionId, out _);
+        }
+
+        /// <summary>
+        /// Takes a card out of its terminal or puts it back, as typed on the console, and sends
+        /// CARD/REMOVED or CARD/INSERTED to the registered clients.
+        /// </summary>
+        public string MoveCard(string handle, bool insert)
+        {
+            var card = data.Cards.FirstOrDefault(c => c.CardHandle == handle);
+            if (card == null || removed.ContainsKey(handle) != insert)
+                return "Keine Karte " + handle + (insert ? " außerhalb der" : " in den") + " Terminals";
+            if (insert)
+                removed.TryRemove(handle, out _);
+            else
+                removed[handle] = card;
+            foreach (var client in callbacks)
+                try
+                {
+                    client.Value.ProxyMessage((int)ProxyMessageEventType.FromConnector, 0, CardEvent(insert ? "CARD/INSERTED" : "CARD/REMOVED", card, client.Key));
+                }
+                catch (CommunicationException)
+                {
+                    callbacks.TryRemove(client.Key, out _);
+                }
+            return card.CardType + " " + handle + (insert ? " gesteckt" : " gezogen");
+        }
 
         public bool EventRegister(string eventname) => true;
 
@@ -141,7 +195,7 @@ namespace TIProxyServiceStandIn
 
         ConnectorInitStatusBase ConnectorStatus()
         {
-            var smcb = data.Cards.FirstOrDefault(c => c.CardType == "SMC-B");
+            var smcb = Cards.FirstOrDefault(c => c.CardType == "SMC-B");
             var smcbPin = smcb == null ? PinStatusEnum.NOTKNOWN : Pin(smcb, "PIN.SMC");
             return new ConnectorInitStatusBase
             {
@@ -157,7 +211,7 @@ namespace TIProxyServiceStandIn
         }
 
         /// <summary>A gematik EventService 7.2 &lt;Event&gt; for a card.</summary>
-        string CardEvent(string topic, Card card)
+        string CardEvent(string topic, Card card, string subscription)
         {
             var parameters = new Dictionary<string, string>
             {
@@ -176,7 +230,7 @@ namespace TIProxyServiceStandIn
                 Topic = topic,
                 Type = EventType.Operation,
                 Severity = EventSeverityType.Info,
-                SubscriptionID = OperationContext.Current.SessionId,
+                SubscriptionID = subscription,
                 Message = parameters.Where(p => p.Value != null).Select(p => new EventParameter { Key = p.Key, Value = p.Value }).ToArray()
             };
             using (var writer = new StringWriter())
@@ -188,7 +242,7 @@ namespace TIProxyServiceStandIn
         #endregion
 
         #region Cards, VSDM and PIN
-        public string Connector_Cards() => Result("GetCardsResponse", data.Cards.Select(c => new
+        public string Connector_Cards() => Result("GetCardsResponse", Cards.Select(c => new
         {
             CardType = (int)Enum.Parse(typeof(CardTypeEnum), c.CardType.Replace("-", "")),
             c.CardHolderName,
@@ -229,12 +283,12 @@ namespace TIProxyServiceStandIn
         /// <summary>The card's data as the connector sends them: GZip, then Base64.</summary>
         static string Pack(string xml) => Convert.ToBase64String(Compression.CompressGZIP(Encoding.GetEncoding("ISO-8859-15").GetBytes("<?xml version=\"1.0\" encoding=\"ISO-8859-15\"?>" + xml)));
 
-        /// <summary>The KVK's data template: tag 0x60 around the fields (DIN 66003 equals ASCII for plain letters).</summary>
+        /// <summary>The KVK's data template: tag 0x60 around the fields, written in DIN 66003 (code page 20106).</summary>
         static byte[] KvkTemplate(Card kvk)
         {
             var fields = new List<byte>();
             foreach (var field in new[] { Tuple.Create(0x80, kvk.KostentraegerName), Tuple.Create(0x81, kvk.Kostentraeger), Tuple.Create(0x82, kvk.Kvnr), Tuple.Create(0x85, kvk.Vorname), Tuple.Create(0x87, kvk.Nachname), Tuple.Create(0x88, kvk.Geburtsdatum) })
-                fields.AddRange(new[] { (byte)field.Item1, (byte)field.Item2.Length }.Concat(Encoding.ASCII.GetBytes(field.Item2)));
+                fields.AddRange(new[] { (byte)field.Item1, (byte)field.Item2.Length }.Concat(Encoding.GetEncoding(20106).GetBytes(field.Item2)));
             return new byte[] { 0x60, 0x81, (byte)fields.Count }.Concat(fields).ToArray();
         }
 
@@ -284,23 +338,28 @@ namespace TIProxyServiceStandIn
         #endregion
 
         #region Signatures
-        /// <summary>The stand-in's signature: SHA-256 over the data and the card's ICCSN, remembered with card and time.</summary>
-        byte[] Sign(byte[] data, Card card)
+        /// <summary>The stand-in's signature: SHA-256 over the data and the card's ICCSN.</summary>
+        static byte[] Signature(byte[] data, Card card)
         {
             using (var sha = SHA256.Create())
-            {
-                var signature = sha.ComputeHash(data.Concat(Encoding.ASCII.GetBytes(card.Iccsn)).ToArray());
-                signatures[Convert.ToBase64String(signature)] = Tuple.Create(card, DateTime.Now);
-                return signature;
-            }
+                return sha.ComputeHash(data.Concat(Encoding.ASCII.GetBytes(card.Iccsn)).ToArray());
+        }
+
+        /// <summary>Signs and remembers the signature with card and time.</summary>
+        byte[] Sign(byte[] data, Card card)
+        {
+            var signature = Signature(data, card);
+            signatures[Convert.ToBase64String(signature)] = Tuple.Create(card, DateTime.Now);
+            return signature;
         }
 
         public SignFileResult SignFiles(SignFileParams sfp, string sign_cardhandle)
         {
-            var card = string.IsNullOrEmpty(sign_cardhandle) && sfp.SignOptions?.UseSMCB == true ? data.Cards.FirstOrDefault(c => c.CardType == "SMC-B") : Card(sign_cardhandle);
+            var card = string.IsNullOrEmpty(sign_cardhandle) && sfp.SignOptions?.UseSMCB == true ? Cards.FirstOrDefault(c => c.CardType == "SMC-B") : Card(sign_cardhandle);
             if (card?.CardType != "HBA" && card?.CardType != "SMC-B")
                 return new SignFileResult { StatusCode = 1, Status = "Fehler", ExceptionText = "Keine Signaturkarte mit dem Handle " + sign_cardhandle, SignFileParams = sfp };
-            foreach (var document in sfp.SignDocuments)
+            // A document without data (a missing file) keeps the result it came with.
+            foreach (var document in sfp.SignDocuments.Where(d => d.DataToSign != null))
                 document.SignDocumentsResult = new SignDocumentsResult { Ok = true, SignedFileContent = Sign(document.DataToSign, card), Signer = card.CardHolderName, ICCSN = card.Iccsn };
             return new SignFileResult { Status = "OK", SignFileParams = sfp };
         }
@@ -311,7 +370,7 @@ namespace TIProxyServiceStandIn
             {
                 Tuple<Card, DateTime> signer = null;
                 bool ok = document.Signature != null && document.DataToVerify != null && signatures.TryGetValue(Convert.ToBase64String(document.Signature), out signer)
-                    && Sign(document.DataToVerify, signer.Item1).SequenceEqual(document.Signature);
+                    && Signature(document.DataToVerify, signer.Item1).SequenceEqual(document.Signature);
                 document.VerifySignDocumentsResult = ok
                     ? new VerifySignDocumentsResult { Ok = true, VerifiedFileContent = document.DataToVerify, Signer = signer.Item1.CardHolderName, ICCSN = signer.Item1.Iccsn, SignDate = signer.Item2.ToString("s") }
                     : new VerifySignDocumentsResult { Ok = false, Error = "Signatur ungültig" };
@@ -385,7 +444,7 @@ namespace TIProxyServiceStandIn
         public SendEAUResult SendAndSignEAU(byte[] eaudata, string sign_cardhandle, string receiverIK)
         {
             // Without a card handle the practice's SMC-B signs.
-            var card = string.IsNullOrEmpty(sign_cardhandle) ? data.Cards.FirstOrDefault(c => c.CardType == "SMC-B") : Card(sign_cardhandle);
+            var card = string.IsNullOrEmpty(sign_cardhandle) ? Cards.FirstOrDefault(c => c.CardType == "SMC-B") : Card(sign_cardhandle);
             if (receiverIK == null || receiverIK.Length != 9 || !receiverIK.All(char.IsDigit))
                 return new SendEAUResult { StatusCode = 2, Status = "Fehler", ExceptionText = "Empfänger-IK ungültig: " + receiverIK };
             if (card?.CardType != "HBA" && card?.CardType != "SMC-B")

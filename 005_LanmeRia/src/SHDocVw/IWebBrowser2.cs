@@ -13,6 +13,7 @@ namespace SHDocVw
     [TypeIdentifier]
     [DefaultMember("Name")]
     [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IWebBrowser2 : IWebBrowserApp
     {
         /// <summary>
