@@ -309,6 +309,22 @@ namespace Lanmeria.Tests
             Assert.Contains("KlinikPraxis.Plz ist leer!", ex.Message);
         }
 
+        // A null field with a check rule is reported invalid, required or optional, instead of
+        // making the rule throw.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void CheckDataFieldWithRuleRefusesNullField(bool allowempty)
+        {
+            var check = typeof(EAUBundleBase).GetMethod("CheckDataField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null,
+                new[] { typeof(string), typeof(string), typeof(bool), typeof(string), typeof(bool).MakeByRefType(), typeof(System.Collections.Generic.List<string>) }, null);
+            var args = new object[] { null, "Arzt.LANR", allowempty, "^[0-9]{9}$", true, new System.Collections.Generic.List<string>() };
+
+            check.Invoke(new EAUBundleBase(), args);
+
+            Assert.False((bool)args[4]);
+        }
+
         // Krankengeld is optional: absent counts as not set (1.1.0 read it without "?.").
         [Theory]
         [InlineData(102, "1", null, "ERST")]

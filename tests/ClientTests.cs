@@ -118,10 +118,14 @@ namespace Lanmeria.Tests
         {
             var cards = new ConcurrentQueue<CardEventArgs>();
             var status = new ConcurrentQueue<StatusMessageEventArgs>();
+            var secondStatus = new ConcurrentQueue<StatusMessageEventArgs>();
             EventHandler<CardEventArgs> onCard = (s, e) => cards.Enqueue(e);
             EventHandler<StatusMessageEventArgs> onStatus = (s, e) => status.Enqueue(e);
+            // a second subscriber: every attached handler gets each status
+            EventHandler<StatusMessageEventArgs> onSecondStatus = (s, e) => secondStatus.Enqueue(e);
             client.CardInserted += onCard;
             client.StatusMessage += onStatus;
+            client.StatusMessage += onSecondStatus;
             try
             {
                 var registration = Result(client.RegisterClient("WP1"));
@@ -129,7 +133,8 @@ namespace Lanmeria.Tests
                 Assert.Equal("ClientSystem1/WP1", (string)registration.value.Result.ClientId);
                 Assert.Equal(RegisterClientStatus.OK, (RegisterClientStatus)(int)registration.value.Result.Status);
 
-                WaitFor(() => cards.Count == 4 && status.Any(s => s.Reason == StatusMessageReason.smrClientRegister));
+                WaitFor(() => cards.Count == 4 && status.Any(s => s.Reason == StatusMessageReason.smrClientRegister)
+                    && secondStatus.Any(s => s.Reason == StatusMessageReason.smrClientRegister));
                 Assert.Equal(new[] { "EGK", "HBA", "KVK", "SMC-B" }, cards.Select(c => c.CardType).OrderBy(t => t));
                 var egk = cards.Single(c => c.CardType == "EGK");
                 Assert.Equal(("Erika Mustermann", "X110411675", "EGK-1", "CT-1", "1"), (egk.CardHolderName, egk.KVNR, egk.CardHandle, egk.CtID, egk.SlotID));
@@ -143,6 +148,7 @@ namespace Lanmeria.Tests
                 client.UnRegisterClient();
                 client.CardInserted -= onCard;
                 client.StatusMessage -= onStatus;
+                client.StatusMessage -= onSecondStatus;
             }
             // The workplace is gone from the service: it lists no prescriptions for the client.
             Assert.Equal("[]", await client.GetERPbyWPAsync(PrescriptionStatus.Live));

@@ -100,6 +100,35 @@ namespace Lanmeria.Tests
             Assert.Equal("AOK Bayern", V("//h:participant//h:scopingOrganization/h:name/text()"));
         }
 
+        // The birth date is read in its own format, not in the machine's culture.
+        [Theory]
+        [InlineData("19700102")]
+        [InlineData("02.01.1970")]
+        public void CdaWriterReadsBirthDateWhateverTheCulture(string birth)
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            try
+            {
+                var person = Person("Müller", "Jörg");
+                person.BirthTime = birth;
+                var cd = new ClinicalDocument(new Organization_ { Name = "Praxis" })
+                {
+                    Patient = new Patient_ { Person = person }, Author = new Author_(), LegalAuthenticator = new LegalAuthenticator_(), Participant = new Participant_()
+                };
+
+                XmlDocument xml = ClinicalDocumentXMLWriter.Write(cd);
+
+                var ns = new XmlNamespaceManager(xml.NameTable);
+                ns.AddNamespace("h", "urn:hl7-org:v3");
+                Assert.Equal("19700102", xml.SelectSingleNode("//h:patientRole/h:patient/h:birthTime/@value", ns).Value);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
         [Fact]
         public void KimMailFromMimeToMailMessageAndDtoRoundTrip()
         {
@@ -156,6 +185,30 @@ namespace Lanmeria.Tests
             Assert.Equal("Befund Müller", back.Subject);
             Assert.Equal(kmm.Attachments[0].Id, back.Attachments.Single().Id);
             Assert.Null(back.Attachments[0].Data);
+        }
+
+        [Fact]
+        public void KimMailFromMimeKeepsForwardedMailAttachment()
+        {
+            var forwarded = new MimeMessage();
+            forwarded.From.Add(new MailboxAddress("Labor", "labor@kim.example"));
+            forwarded.Subject = "Laborwerte";
+            forwarded.Body = new TextPart("plain") { Text = "Kalium normal" };
+            var mime = new MimeMessage();
+            mime.From.Add(new MailboxAddress("Praxis Groß", "praxis@kim.example"));
+            mime.To.Add(new MailboxAddress("Klinik", "klinik@kim.example"));
+            mime.Subject = "WG: Laborwerte";
+            var builder = new BodyBuilder { TextBody = "siehe Anhang" };
+            builder.Attachments.Add(new MessagePart { Message = forwarded, ContentDisposition = new ContentDisposition(ContentDisposition.Attachment) { FileName = "Laborwerte.eml" } });
+            mime.Body = builder.ToMessageBody();
+
+            var kmm = (KimMailMessage)mime;
+
+            var att = kmm.Attachments.Single();
+            Assert.Equal("Laborwerte.eml", att.FileName);
+            var back = MimeMessage.Load(new MemoryStream(att.Data));
+            Assert.Equal("Laborwerte", back.Subject);
+            Assert.Equal("Kalium normal", back.TextBody.TrimEnd());
         }
 
         [Fact]
@@ -444,6 +497,11 @@ namespace Lanmeria.Tests
             var none = new CardEventArgs(null);
             Assert.Null(none.Topic);
             Assert.Empty(none.MessageParams);
+
+            // an event without a parameter list
+            var noParams = new CardEventArgs(new Event { Topic = "CARD/REMOVED" });
+            Assert.Equal("CARD/REMOVED", noParams.Topic);
+            Assert.Empty(noParams.MessageParams);
         }
 
         [Fact]

@@ -155,6 +155,25 @@ namespace Lanmeria.Tests
                 Assert.Equal("M", read.Geschlecht);
                 Assert.Equal(text.Substring(0, 219), read.ToString().Substring(0, 219));
             }
+
+            // a record that ends after the family name: the missing fields stay empty
+            var shortRecord = new KBV_FESTFORMAT();
+            shortRecord.LoadFromString(text.Substring(0, 145));
+            Assert.Equal("Müller-Lüdenscheidt", shortRecord.FamilienName.TrimEnd());
+            Assert.Equal("", shortRecord.GeburtsDatum);
+            Assert.Equal("", shortRecord.OrtsName);
+            Assert.Equal("", shortRecord.Geschlecht);
+        }
+
+        [Fact]
+        public void EnumerationExtensionListsNullableEnum()
+        {
+            // dynamic, as the tests do not reference System.Xaml where MarkupExtension lives
+            dynamic extension = Activator.CreateInstance(typeof(EnumerationExtension), typeof(DayOfWeek?));
+            var members = (EnumerationExtension.EnumerationMember[])extension.ProvideValue(null);
+
+            Assert.Equal(Enum.GetValues(typeof(DayOfWeek)).Cast<object>(), members.Select(m => m.Value));
+            Assert.Equal("Sunday", members[0].Description);
         }
 
         static byte[] Din(string s) => Encoding.GetEncoding(20106).GetBytes(s);
@@ -352,6 +371,7 @@ namespace Lanmeria.Tests
         [InlineData("1970-01-01T00:00:00", 0L)]
         [InlineData("2001-09-09T01:46:40", 1000000000L)]
         [InlineData("2040-01-01T00:00:00", 2208988800L)] // past the int range of 2038-01-19
+        [InlineData("2001-09-09T01:46:40.7", 1000000000L)] // a fraction of a second is cut off
         public void DateTimeAsUnixTimestamp(string date, long expected)
         {
             Assert.Equal(expected, DateTime.Parse(date, System.Globalization.CultureInfo.InvariantCulture).AsUnixTimestamp());

@@ -27,8 +27,8 @@ namespace Lanmeria.TIProxyService.Lib
                 Type = tievent.Type.ToString();
                 Severity = tievent.Severity.ToString();
                 SubscriptionID = tievent.SubscriptionID;
-                // Message must not be null, because the loop in ParamsToFields enumerates it.
-                ParamsToFields(tievent.Message);
+                // An event without parameters (Message null) leaves MessageParams empty.
+                ParamsToFields(tievent.Message ?? new EventParameter[0]);
             }
         }
 

@@ -45,12 +45,12 @@ namespace LanmeRia.EAUBundle
 
             }
 
-            // A rule is tested even on an empty field when allowempty is true, so a null field
-            // with a rule makes IsMatch throw.
+            // A rule is tested even on an empty field when allowempty is true; a null field is
+            // tested as empty text.
             if (!string.IsNullOrEmpty(checkrule))
             {
                 Regex r = new Regex(checkrule, RegexOptions.IgnoreCase);
-                var ablechecken = r.IsMatch(field);
+                var ablechecken = r.IsMatch(field ?? "");
                 res = ablechecken & res;
             }
 

@@ -105,11 +105,10 @@ namespace Lanmeria.Libs.Utils
 			string[] sectionlines = ReadSection(section);
 			Dictionary<string, string> result = new Dictionary<string, string>();
 
-			// Each line is split on every '=', so only the text up to a second '=' in a value
-			// reaches the dictionary.
+			// Each line is split at its first '=' only, so a value may itself contain '='.
 			foreach (string line in sectionlines)
 			{
-				string[] linepairs = line.Split('=');
+				string[] linepairs = line.Split(new[] { '=' }, 2);
 				// A line without '=' throws at linepairs[1], and a key repeated in the file makes
 				// Add throw.
 				if (linepairs[0] != String.Empty)

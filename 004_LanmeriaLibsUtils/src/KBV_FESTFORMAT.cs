@@ -70,75 +70,75 @@ namespace Lanmeria.Libs.Utils
 			length = 28;
 			// Every field decodes the whole 255-byte buffer and takes the first length characters,
 			// which depends on the default code page being single-byte.
-			rb += stream.Read(filedata, 0, length);
-			// A short read leaves bytes from the previous field in the buffer, so they show up in
-			// this field.
+			// length becomes the count actually read, so a record that ends early gives short or
+			// empty fields instead of bytes left over from the previous field.
+			rb += length = stream.Read(filedata, 0, length);
 			KrankenKassenName = Encoding.Default.GetString(filedata).Substring(0, length);
 
 			length = 7;
-			rb += stream.Read(filedata, 0, length);
+			rb += length = stream.Read(filedata, 0, length);
 			KrankenKassenNummer = Encoding.Default.GetString(filedata).Substring(0, length);
 
 			length = 12;
-			rb += stream.Read(filedata, 0, length);
+			rb += length = stream.Read(filedata, 0, length);
 			VersichertenNummer = Encoding.Default.GetString(filedata).Substring(0, length);
 
 			length = 5;
-			rb += stream.Read(filedata, 0, length);
+			rb += length = stream.Read(filedata, 0, length);
 			VKNR = Encoding.Default.GetString(filedata).Substring(0, length);
 
 			length = 4;
-			rb += stream.Read(filedata, 0, length);
+			rb += length = stream.Read(filedata, 0, length);
 			VersichertenStatus = Encoding.Default.GetString(filedata).Substring(0, length);
 
 			length = 3;
-			rb += stream.Read(filedata, 0, length);
+			rb += length = stream.Read(filedata, 0, length);
 			StatusErgaenzung = Encoding.Default.GetString(filedata).Substring(0, length);
 
 			length = 15;
-			rb += stream.Read(filedata, 0, length);
+			rb += length = stream.Read(filedata, 0, length);
 			Titel = Encoding.Default.GetString(filedata).Substring(0, length);
 
 			length = 28;
-			rb += stream.Read(filedata, 0, length);
+			rb += length = stream.Read(filedata, 0, length);
 			VorName = Encoding.Default.GetString(filedata).Substring(0, length);
 
 			length = 15;
-			rb += stream.Read(filedata, 0, length);
+			rb += length = stream.Read(filedata, 0, length);
 			Namenszusatz_Vorsatzwort = Encoding.Default.GetString(filedata).Substring(0, length);
 
 			length = 28;
-			rb += stream.Read(filedata, 0, length);
+			rb += length = stream.Read(filedata, 0, length);
 			FamilienName = Encoding.Default.GetString(filedata).Substring(0, length);
 
 			length = 8;
-			rb += stream.Read(filedata, 0, length);
+			rb += length = stream.Read(filedata, 0, length);
 			GeburtsDatum = Encoding.Default.GetString(filedata).Substring(0, length);
 
 			length = 28;
-			rb += stream.Read(filedata, 0, length);
+			rb += length = stream.Read(filedata, 0, length);
 			StrassenName_HausNummer = Encoding.Default.GetString(filedata).Substring(0, length);
 
 			length = 3;
-			rb += stream.Read(filedata, 0, length);
+			rb += length = stream.Read(filedata, 0, length);
 			WohnsitzLaenderCode = Encoding.Default.GetString(filedata).Substring(0, length);
 
 			length = 7;
-			rb += stream.Read(filedata, 0, length);
+			rb += length = stream.Read(filedata, 0, length);
 			Postleitzahl = Encoding.Default.GetString(filedata).Substring(0, length);
 
 			length = 23;
-			rb += stream.Read(filedata, 0, length);
+			rb += length = stream.Read(filedata, 0, length);
 			OrtsName = Encoding.Default.GetString(filedata).Substring(0, length);
 
 			length = 4;
-			rb += stream.Read(filedata, 0, length);
+			rb += length = stream.Read(filedata, 0, length);
 			GueltigkeitsDatum = Encoding.Default.GetString(filedata).Substring(0, length);
 
 			length = 1;
 			// The sex field is the last one read; the checksum is not taken from the data but
 			// reset to zero.
-			stream.Read(filedata, 0, length);
+			length = stream.Read(filedata, 0, length);
 			Geschlecht = Encoding.Default.GetString(filedata).Substring(0, length);
 
 			Pruefsumme = 0;

@@ -74,9 +74,9 @@ namespace Lanmeria.TIProxyServiceClient
             if(StatusMessage != null)
             {
                 // BeginInvoke runs the handler on a thread pool thread, so the caller is not
-                // blocked by subscribers. On the .NET Framework, BeginInvoke on a delegate
-                // requires exactly one target and throws if more than one handler is attached.
-                StatusMessage.BeginInvoke(this, new StatusMessageEventArgs()
+                // blocked by subscribers. BeginInvoke requires a delegate with exactly one target,
+                // so each attached handler is started on its own.
+                foreach (EventHandler<StatusMessageEventArgs> h in StatusMessage.GetInvocationList()) h.BeginInvoke(this, new StatusMessageEventArgs()
                 {
                     message = debugmessage,
                     Reason = StatusMessageReason.smrNone,
@@ -104,7 +104,7 @@ namespace Lanmeria.TIProxyServiceClient
             
             if (StatusMessage != null)
             {
-                StatusMessage.BeginInvoke(this, new StatusMessageEventArgs()
+                foreach (EventHandler<StatusMessageEventArgs> h in StatusMessage.GetInvocationList()) h.BeginInvoke(this, new StatusMessageEventArgs()
                 {
                     message = statusmessage,
                     Reason = reason,
@@ -253,7 +253,7 @@ namespace Lanmeria.TIProxyServiceClient
             {
                 // The raw message goes to ProxyMessage subscribers before any parsing. They still
                 // get it when the XML below fails to deserialize.
-                ProxyMessage.BeginInvoke(this, e,
+                foreach (EventHandler<ProxyMessageEventArgs> h in ProxyMessage.GetInvocationList()) h.BeginInvoke(this, e,
                 iar =>
                 {
                     var evr = (EventHandler<ProxyMessageEventArgs>)((System.Runtime.Remoting.Messaging.AsyncResult)iar).AsyncDelegate;
@@ -280,7 +280,7 @@ namespace Lanmeria.TIProxyServiceClient
                             evnt = (Event)serializer.Deserialize(reader);
                             if (EventMessage != null)
                             {
-                                EventMessage.BeginInvoke(this, new EventMessageArgs(evnt),
+                                foreach (EventHandler<EventMessageArgs> h in EventMessage.GetInvocationList()) h.BeginInvoke(this, new EventMessageArgs(evnt),
                                 iar =>
                                 {
                                     var evr = (EventHandler<EventMessageArgs>)((System.Runtime.Remoting.Messaging.AsyncResult)iar).AsyncDelegate;
@@ -298,7 +298,7 @@ namespace Lanmeria.TIProxyServiceClient
                                 case "CARD/INSERTED":
                                     if (CardInserted != null)
                                     {
-                                        CardInserted.BeginInvoke(this, new CardEventArgs(evnt),
+                                        foreach (EventHandler<CardEventArgs> h in CardInserted.GetInvocationList()) h.BeginInvoke(this, new CardEventArgs(evnt),
                                         iar =>
                                         {
                                             var evr = (EventHandler<CardEventArgs>)((System.Runtime.Remoting.Messaging.AsyncResult)iar).AsyncDelegate;
@@ -313,7 +313,7 @@ namespace Lanmeria.TIProxyServiceClient
                                 case "CARD/REMOVED":
                                     if (CardRemoved != null)
                                     {
-                                        CardRemoved.BeginInvoke(this, new CardEventArgs(evnt),
+                                        foreach (EventHandler<CardEventArgs> h in CardRemoved.GetInvocationList()) h.BeginInvoke(this, new CardEventArgs(evnt),
                                         iar =>
                                         {
                                             var evr = (EventHandler<CardEventArgs>)((System.Runtime.Remoting.Messaging.AsyncResult)iar).AsyncDelegate;
@@ -762,7 +762,7 @@ namespace Lanmeria.TIProxyServiceClient
                     
 					ConnectToService();                    
 				}
-                Task.Delay(100);
+                Thread.Sleep(100);
                 if (Serviceconnected())
 				{
 					if (!string.IsNullOrEmpty(workplace)) {
@@ -1268,10 +1268,11 @@ namespace Lanmeria.TIProxyServiceClient
 
     	public LDAPSearchResults LDAPSearch(DTO_LDAPSearch ldapsuche)
 		{
-			// This blocks the calling thread until the asynchronous search finishes. The async
-			// method catches its own exceptions, so this normally yields a result object rather
-			// than throwing.
-			return LDAPSearchAsync(ldapsuche).Result;
+			// This blocks the calling thread until the asynchronous search finishes. The search
+			// runs on a pool thread, so its continuation does not need the caller's (UI) context
+			// that is blocked here. The async method catches its own exceptions, so this normally
+			// yields a result object rather than throwing.
+			return Task.Run(() => LDAPSearchAsync(ldapsuche)).Result;
 		}
 
     	public async Task<LDAPSearchResults> LDAPSearchAsync(DTO_LDAPSearch ldapsuche)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace Lanmeria.TIProxyService.Lib.eArztBrief
@@ -105,8 +106,8 @@ namespace Lanmeria.TIProxyService.Lib.eArztBrief
                     CodeSystem = "2.16.840.1.113883.5.1",
                     CodeSystemName = "Administrativ Gender V3"
                 });
-            // DateTime.Parse uses the current culture and throws on text it cannot parse.
-            if (!string.IsNullOrEmpty(person.BirthTime)) WriteDate(xml, "birthTime", sub, DateTime.Parse(person.BirthTime));
+            // Read as yyyyMMdd, dd.MM.yyyy or yyyy-MM-dd whatever the culture; other text throws.
+            if (!string.IsNullOrEmpty(person.BirthTime)) WriteDate(xml, "birthTime", sub, DateTime.ParseExact(person.BirthTime, new[] { "yyyyMMdd", "d.M.yyyy", "yyyy-MM-dd" }, CultureInfo.InvariantCulture, DateTimeStyles.None));
         }
         /// <summary>
         /// Writes nothing for a null patient, leaving recordTarget empty.

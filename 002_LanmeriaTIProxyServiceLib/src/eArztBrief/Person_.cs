@@ -1,7 +1,7 @@
 namespace Lanmeria.TIProxyService.Lib.eArztBrief
 {
     /// <summary>
-    /// BirthTime is text that DateTime.Parse must be able to read.
+    /// BirthTime is a date as yyyyMMdd, dd.MM.yyyy or yyyy-MM-dd.
     /// </summary>
     public class Person_
     {

@@ -8,7 +8,7 @@ namespace Lanmeria.Libs.Utils.Extensions
 	public static class DateTimeExtensions
 	{
 		/// <summary>
-		/// calculation of UnixTimestamp as int
+		/// calculation of UnixTimestamp as long
 		/// </summary>
 		/// <param name="value">current datetime</param>
 		public static long AsUnixTimestamp(this DateTime value)
@@ -17,8 +17,8 @@ namespace Lanmeria.Libs.Utils.Extensions
 			// and not turned into UTC.
 			DateTime dateTime = new DateTime(1970, 1, 1);
 			TimeSpan timeSpan = new TimeSpan(value.Ticks - dateTime.Ticks);
-			// Convert.ToInt64 rounds to whole seconds.
-			return Convert.ToInt64(timeSpan.TotalSeconds);
+			// Whole seconds; a fraction of a second is cut off, not rounded.
+			return timeSpan.Ticks / TimeSpan.TicksPerSecond;
 		}
 
 	}

@@ -36,8 +36,9 @@ namespace Lanmeria.Libs.Utils.Extensions
 
 		public override object ProvideValue(IServiceProvider serviceProvider)
 		{
-			// Enum.GetValues needs the non-nullable type, so a nullable EnumType throws here.
-			var enumValues = Enum.GetValues(EnumType).Cast<object>();
+			// Enum.GetValues needs the non-nullable type, so a nullable EnumType lists its
+			// underlying enum.
+			var enumValues = Enum.GetValues(Nullable.GetUnderlyingType(EnumType) ?? EnumType).Cast<object>();
 
 			return (from enumValue in enumValues
 					select new EnumerationMember
@@ -49,7 +50,7 @@ namespace Lanmeria.Libs.Utils.Extensions
 
 		private string GetDescription(object enumValue)
 		{
-			var descriptionAttribute = EnumType
+			var descriptionAttribute = enumValue.GetType()
 				.GetField(enumValue.ToString())
 				.GetCustomAttributes(typeof(DescriptionAttribute), false)
 				.FirstOrDefault() as DescriptionAttribute;

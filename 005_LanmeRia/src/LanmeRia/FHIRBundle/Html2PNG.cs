@@ -32,8 +32,7 @@ namespace LanmeRia.FHIRBundle
             browser.AllowNavigation = true;
             browser.ScrollBarsEnabled = false;
             browser.ScriptErrorsSuppressed = true;
-            // The stream is never closed here, so the HTML file stays open for reading after the
-            // call returns.
+            // The stream is closed once the page is drawn, so the HTML file is not left open.
             var f1 = new FileStream(path, FileMode.Open, FileAccess.Read);
             browser.DocumentStream = f1;
 
@@ -73,6 +72,7 @@ namespace LanmeRia.FHIRBundle
 			var bitmap = new Bitmap(browser.Width, browser.Height, PixelFormat.Format24bppRgb);
 			browser.DrawToBitmap(bitmap, new Rectangle(0, 0, browser.Width, browser.Height));
 			browser.Dispose();
+			f1.Dispose();
 
 			bitmap.SetResolution(300, 300);
 			// The PNG is written next to the input file with the same base name, for example

@@ -9,8 +9,9 @@ namespace LanmeRia.FHIRBundle
     public class ValidateModel
     {
         /// <summary>
-        /// Shared static buffer: concurrent calls to Validate overwrite each other's messages.
+        /// One buffer per thread, so concurrent calls to Validate keep their messages apart.
         /// </summary>
+        [ThreadStatic]
         static string result = string.Empty;
         /// <summary>
         /// Returns every DataAnnotations error found in the whole object graph, one message per
@@ -48,11 +49,12 @@ namespace LanmeRia.FHIRBundle
                     continue;
 
                 var asEnumerable = value as IEnumerable;
-                // A null element inside a collection would reach ValidationContext as null.
+                // A null element inside a collection is skipped, as a null property is.
                 if (asEnumerable == null) ValidateObject(value);
                 else
                     foreach (object enumObj in asEnumerable)
-                        ValidateObject(enumObj);
+                        if (enumObj != null)
+                            ValidateObject(enumObj);
             }
         }
     }

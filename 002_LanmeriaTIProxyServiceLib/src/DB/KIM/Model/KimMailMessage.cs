@@ -172,18 +172,19 @@ namespace Lanmeria.TIProxyService.Lib.DB.KIM.Model
 				{
 					if (att.IsAttachment)
 					{
-						// The cast assumes every attachment is a MimePart; a MessagePart would
-						// throw here.
-						MimePart mp = (MimePart)att;
 						KimMailAttachment savedAtt = new KimMailAttachment();
 						using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
 						{
-							// DecodeTo undoes the transfer encoding, so the stored bytes are the
-							// raw file content.
-							mp.Content.DecodeTo(ms);
+							// A forwarded mail (MessagePart) is stored as the whole message; for a
+							// MimePart DecodeTo undoes the transfer encoding, so the stored bytes
+							// are the raw file content.
+							if (att is MessagePart msgPart)
+								msgPart.Message.WriteTo(ms);
+							else
+								((MimePart)att).Content.DecodeTo(ms);
 							savedAtt.Data = ms.ToArray();
 						}
-						savedAtt.FileName = mp.FileName;
+						savedAtt.FileName = att.ContentDisposition?.FileName ?? att.ContentType.Name;
 						Attachments.Add(savedAtt);
 					}
 				}
