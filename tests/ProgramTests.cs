@@ -160,6 +160,13 @@ namespace Lanmeria.Tests
             Assert.Equal("Königsstein", erp.Name);
             Assert.Equal("Ludger", erp.Vorname);
             Assert.Null(new ERPDataEx(new ERPData("160.000.100.000.002.02")).Name);
+
+            // a bundle without a Patient, and a Patient without a name, give no names
+            var noPatient = (ERPDataEx)new ERPData("160.000.100.000.003.96") { BundleXML = Encoding.UTF8.GetBytes("<Bundle xmlns=\"http://hl7.org/fhir\"><type value=\"document\"/></Bundle>") };
+            Assert.Null(noPatient.Name);
+            var noName = (ERPDataEx)new ERPData("160.000.100.000.004.93") { BundleXML = Encoding.UTF8.GetBytes("<Bundle xmlns=\"http://hl7.org/fhir\"><type value=\"document\"/>" +
+                "<entry><fullUrl value=\"http://pvs.praxis.local/fhir/Patient/1\"/><resource><Patient><id value=\"1\"/></Patient></resource></entry></Bundle>") };
+            Assert.Null(noName.Vorname);
         }
     }
 }

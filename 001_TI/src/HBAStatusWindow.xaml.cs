@@ -81,14 +81,17 @@ namespace TI {
 
         /// <summary>
         /// Sets the owner and subscribes to the main window's view model so that a change of its
-        /// "HBAAvailable" property reloads the card data while this window is open. The main
-        /// window's DataContext must implement INotifyPropertyChanged, or the cast throws.
+        /// "HBAAvailable" property reloads the card data while this window is open; the handler is
+        /// removed when the window closes. The main window's DataContext must implement
+        /// INotifyPropertyChanged, or the cast throws.
         /// </summary>
         public HBAStatusWindow()
         {
             InitializeComponent();
             this.Owner = Application.Current.MainWindow;
-            ((INotifyPropertyChanged)Application.Current.MainWindow.DataContext).PropertyChanged += HBAStatusWindow_PropertyChanged;
+            var mainContext = (INotifyPropertyChanged)Application.Current.MainWindow.DataContext;
+            mainContext.PropertyChanged += HBAStatusWindow_PropertyChanged;
+            this.Closed += (s, e) => mainContext.PropertyChanged -= HBAStatusWindow_PropertyChanged;
         }
 
         /// <summary>
@@ -182,8 +185,8 @@ namespace TI {
                 aparams.Add("ehchandle", HBACardData.CardHandle);
                 aparams.Add("pintype", "PIN.QES");
                 String result = _proxyClient.ConnectorPinStatus(aparams);
-                resultValues = JsonConvert.DeserializeObject<ResultValue>(result);
-                if (resultValues.valid)
+                resultValues = ResultValue.ResultValueFromString(result);
+                if (resultValues != null && resultValues.valid)
                 {
                     string status = resultValues.value.Result.Status.Result;
 
@@ -239,8 +242,8 @@ namespace TI {
                 aparams.Add("ehchandle", HBACardData.CardHandle);
                 aparams.Add("pintype", "PIN.CH");
                 String result = _proxyClient.ConnectorPinStatus(aparams);
-                resultValues = JsonConvert.DeserializeObject<ResultValue>(result);
-                if (resultValues.valid)
+                resultValues = ResultValue.ResultValueFromString(result);
+                if (resultValues != null && resultValues.valid)
                 {
                     string status = resultValues.value.Result.Status.Result;
 
@@ -371,7 +374,7 @@ namespace TI {
                 if (result != null)
                 {
                     var resultValues = JsonConvert.DeserializeObject<ResultValue>(result);
-                    if (resultValues.valid)
+                    if (resultValues != null && resultValues.valid)
                     {
                         CheckPinStatus();
                     }
@@ -396,7 +399,7 @@ namespace TI {
                     if (result != null)
                     {
                         var resultValues = JsonConvert.DeserializeObject<ResultValue>(result);
-                        if (resultValues.valid)
+                        if (resultValues != null && resultValues.valid)
                         {
                             string x = resultValues.value.Result.UnblockPinResponse1.Status.Result;
                             // PinResult 1 counts as success. Enum.GetName returns null for a value
@@ -481,7 +484,7 @@ namespace TI {
                 if (result != null)
                 {
                     var resultValues = JsonConvert.DeserializeObject<ResultValue>(result);
-                    if (resultValues.valid)
+                    if (resultValues != null && resultValues.valid)
                     {
                         CheckPinStatusQES();
                     }
@@ -505,7 +508,7 @@ namespace TI {
                     if (result != null)
                     {
                         var resultValues = JsonConvert.DeserializeObject<ResultValue>(result);
-                        if (resultValues.valid)
+                        if (resultValues != null && resultValues.valid)
                         {
                             string x = resultValues.value.Result.UnblockPinResponse1.Status.Result;
                             int pinResult = Convert.ToInt32(resultValues.value.Result.UnblockPinResponse1.PinResult);
@@ -527,9 +530,9 @@ namespace TI {
             }
         }
         /// <summary>
-        /// Asks for the QES PIN at the reader. A fault message is shown only for an invalid reply.
-        /// The signature status is checked again in every case, even when no card is present, in
-        /// which case it only clears the text.
+        /// Asks for the QES PIN at the reader. A fault message is shown only for an invalid or
+        /// unreadable reply. The signature status is checked again in every case, even when no card
+        /// is present, in which case it only clears the text.
         /// </summary>
         private async void btnEnableComfortSignature_Click(object sender, RoutedEventArgs e)
         {
@@ -550,9 +553,9 @@ namespace TI {
                 if (result != null)
                 {
                     ResultValue resultValues = ResultValue.ResultValueFromString(result);
-                    if (!resultValues.valid)
+                    if (resultValues == null || !resultValues.valid)
                     {
-                        MessageBox.Show(resultValues.value.Error.FaultMessage);
+                        MessageBox.Show(resultValues?.value?.Error?.FaultMessage ?? "Komfortsignatur konnte nicht aktiviert werden!");
                     }
                 }
             }
@@ -573,13 +576,13 @@ namespace TI {
                 if (result != null)
                 {
                     ResultValue resultValues = ResultValue.ResultValueFromString(result);
-                    if (resultValues.valid)
+                    if (resultValues != null && resultValues.valid)
                     {
                         TIClientHelper.NotifyBalloonTipInfo("Komfortsignatur für HBA deaktivieren", $"Komfortsignatur wurde deaktiviert.", 5000);
                     }
                     else
                     {
-                        TIClientHelper.NotifyBalloonTipError("Komfortsignatur für HBA deaktivieren", $"Fehler!\r\n{resultValues.value.Error.FaultMessage}", 5000);
+                        TIClientHelper.NotifyBalloonTipError("Komfortsignatur für HBA deaktivieren", $"Fehler!\r\n{resultValues?.value?.Error?.FaultMessage}", 5000);
                     }
                 }
             }

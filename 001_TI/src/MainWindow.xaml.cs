@@ -863,7 +863,7 @@ namespace TI
                     c = ProxyClientFactory.Instance.CurrentClient.Serviceconnected();
                 await Task.Delay(250);
                 cnt--;
-                if(cnt <= 0)
+                if(cnt <= 0 && !c)
                 {
                     c = false;
                     break;
@@ -876,7 +876,8 @@ namespace TI
         /// Reads the parameter file, fills in missing document ids, and attaches the file contents
         /// and signatures that exist on disk. It runs the check through the connector and writes
         /// the result back into the same file for the caller. If the connection fails, the file
-        /// gets StatusCode -2 with Ok false, and the method returns false. If the parameter file is
+        /// gets StatusCode -2 with Ok false, and the method returns false; a failed check writes
+        /// its own status code with Ok false and returns false too. If the parameter file is
         /// missing, nothing is written.
         /// </summary>
         private async Task<bool> VerifySignFileSignature(string verifySignParamFile)
@@ -904,11 +905,19 @@ namespace TI
                     }
                     wdlg.DialogText = "Prüfung der Signaturen über den Konnektor läuft...";
                     var resultparams = await ProxyClientFactory.Instance.CurrentClient.VerifySignFiles(paramdata);
-                    // A non-zero status code from the check keeps the original parameters, but the
-                    // method still returns true, because a check was attempted.
+                    // A non-zero status code from the check keeps the original parameters, records
+                    // the error in them, and the method returns false.
                     if (resultparams.StatusCode == 0)
+                    {
                         paramdata = resultparams.VerifySignFileParams;
-                    result = true;
+                        result = true;
+                    }
+                    else
+                    {
+                        paramdata.VerifyError.StatusCode = resultparams.StatusCode;
+                        paramdata.VerifyError.ExceptionText = resultparams.ExceptionText;
+                        paramdata.VerifyError.Ok = false;
+                    }
                 }
                 else
                 {

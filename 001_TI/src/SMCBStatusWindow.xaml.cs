@@ -99,9 +99,9 @@ namespace TI
         CardData.Add("ehchandle", SMCBCardData.CardHandle);
         // "ehchandle" is the key the proxy call reads the card handle from; the same key is used
         // by all PIN operations below.
-        Result = JsonConvert.DeserializeObject<ResultValue>(await _proxyClient.ConnectorPinStatusAsync(CardData));
+        Result = ResultValue.ResultValueFromString(await _proxyClient.ConnectorPinStatusAsync(CardData));
 
-        if (Result.valid)
+        if (Result != null && Result.valid)
         {
           string status = Result.value.Result.Status.Result;
           // Stored in a field because btnUnblockPin_Click decides between PUK and PIN unblocking
@@ -153,7 +153,7 @@ namespace TI
         if (text != null)
         {
           var result = JsonConvert.DeserializeObject<ResultValue>(text);
-          if (result.valid)
+          if (result != null && result.valid)
           {
             string status = result.value.Result.ChangePinResponse1.Status.Result;
             // A PinResult of 1 counts as success; any other value is reported with its enum name,
@@ -205,7 +205,7 @@ namespace TI
           if (text != null)
           {
             var result = JsonConvert.DeserializeObject<ResultValue>(text);
-            if (result.valid)
+            if (result != null && result.valid)
             {
               string status = result.value.Result.UnblockPinResponse1.Status.Result;
               int pinResult = Convert.ToInt32(result.value.Result.UnblockPinResponse1.PinResult);
@@ -242,7 +242,7 @@ namespace TI
           if (text != null)
           {
             var result = JsonConvert.DeserializeObject<ResultValue>(text);
-            if (result.valid)
+            if (result != null && result.valid)
             {
               string status = result.value.Result.VerifyPinResponse1.Status.Result;
               int pinResult = Convert.ToInt32(result.value.Result.VerifyPinResponse1.PinResult);

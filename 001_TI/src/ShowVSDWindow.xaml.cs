@@ -200,7 +200,7 @@ namespace TI
             {
                 return 1;
             }
-            foreach (var e in element.Parent.Elements(element.Name.LocalName))
+            foreach (var e in element.Parent.Elements(element.Name))
             {
                 if (e == element)
                 {
@@ -258,9 +258,8 @@ namespace TI
                 else
                 {
                     DataRow dr;
-                    // Mode 1 always adds a new row. Other modes first look for an existing row
-                    // with the same Path and Name, so pass 1 must run before pass 2 for the values
-                    // to line up in one row.
+                    // Every mode adds a new row. In a compare, pass 2 drops the rows of leaves that
+                    // pass 1 already paired, so pass 1 must run before pass 2.
                     if (mode == 1)
                     {
                         dr = dt.NewRow();
@@ -277,17 +276,12 @@ namespace TI
                     }
                     else
                     {
-                        // Path and Name are put into the filter without escaping; a quote in
-                        // either breaks the Select expression. Repeated elements with the same
-                        // Path and Name all fall into the first matching row.
-                        dr = dt.Select("Path='" + path + "' and Name='" + name + "'").FirstOrDefault();
-                        if (dr == null)
-                        {
-                            dr = dt.NewRow();
-                            dr["Path"] = path;
-                            dr["Name"] = name;
-                            dt.Rows.Add(dr);
-                        }
+                        // Every leaf gets its own row, so repeated elements with the same Path
+                        // and Name keep their own values.
+                        dr = dt.NewRow();
+                        dr["Path"] = path;
+                        dr["Name"] = name;
+                        dt.Rows.Add(dr);
                         dr["Wert2"] = FormatValue(d.Value.ToString(), name);
                     }
 
@@ -310,7 +304,8 @@ namespace TI
                                 dr["Wert2"] = FormatValue(matchingelementcompare.Value.ToString(), name);
                             }
                             else
-                                dr["Wert1"] = FormatValue(matchingelementcompare.Value.ToString(), name);
+                                // Pass 1 already filled a row for this pair at the same XPath.
+                                dt.Rows.Remove(dr);
                         }
                     }
                 }

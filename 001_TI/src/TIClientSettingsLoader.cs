@@ -35,7 +35,7 @@ namespace TI
         {
             TIClientSettings ret = new TIClientSettings();
             try {
-                RegistryKey regKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\LanmeRia\TI\",false);
+                using (RegistryKey regKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\LanmeRia\TI\",false))
                 if (regKey != null) {
                     foreach (var field in typeof(TIClientSettings).GetFields()) {
                         // Fields with no registry value are left null. SaveSettings deletes the

@@ -82,6 +82,9 @@ namespace TI
         private void Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             IsLoading.Visibility = Visibility.Collapsed;
+            if (e.Error != null) {
+                MessageBox.Show(e.Error.GetBaseException().Message, "Fehler", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
 
         /// <summary>
@@ -93,8 +96,8 @@ namespace TI
             var dlg = (TIStatusWindow)e.Argument;
 
             // Connector info is fetched first, then the proxy version, one after the other. An
-            // exception here skips the version query, and the overlay is still hidden in
-            // RunWorkerCompleted.
+            // exception here skips the version query; RunWorkerCompleted still hides the overlay
+            // and shows the error.
             dlg.ConnectorInfo = dlg._proxyClient.ConnectorInfoAsync().Result;
             dlg.ProxyVersion = dlg._proxyClient.GetProxyVersionAsync().Result;
         }

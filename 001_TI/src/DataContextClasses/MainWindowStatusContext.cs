@@ -376,7 +376,14 @@ namespace TI.DataContextClasses
         public ObservableCollection<CardDataItem> CurrentHBA
         {
             get => currentHBAs;
-            set => SetProperty(ref currentHBAs, value);
+            set
+            {
+                // The change handler moves to the new collection, so HBAAvailable keeps following it.
+                currentHBAs.CollectionChanged -= CurrentHBAs_CollectionChanged;
+                if (SetProperty(ref currentHBAs, value))
+                    OnPropertyChanged(nameof(HBAAvailable));
+                currentHBAs.CollectionChanged += CurrentHBAs_CollectionChanged;
+            }
         }
 
         /// <summary>
@@ -394,7 +401,7 @@ namespace TI.DataContextClasses
         public bool HBAAvailable
         {
             // True while at least one card is in CurrentHBA. Change events come from
-            // CurrentHBAs_CollectionChanged.
+            // CurrentHBAs_CollectionChanged and the CurrentHBA setter.
             get { return currentHBAs.Count > 0; }
         }
 

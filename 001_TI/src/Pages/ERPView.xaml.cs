@@ -122,6 +122,7 @@ namespace TI.Pages
             {
                 ERPDetailView page = f.Content as ERPDetailView;
                 page.DataContext = f.DataContext;
+                page.AfterSignSend -= _page_AfterSignSend;
                 page.AfterSignSend += _page_AfterSignSend;
                 page.cbHBA_UpdateSelectedHBA();
                 f.UpdateLayout();
@@ -150,8 +151,8 @@ namespace TI.Pages
 
         /// <summary>
         /// Cancels one prescription by running the external tool and returns (success, error text).
-        /// The call waits at most 15 s. A timeout or a nonzero exit code returns false with an
-        /// empty error.
+        /// The call waits at most 15 s; a tool still running then is killed. A timeout or a nonzero
+        /// exit code returns false with an empty error.
         /// </summary>
         private (bool, string) StornoPrescription(string prescriptionId)
         {
@@ -184,12 +185,16 @@ namespace TI.Pages
                 using (System.Diagnostics.Process proc = process)
                 {
                     proc.Start();
-                    proc.WaitForExit(15000);
+                    // Both pipes are drained while waiting, so the tool cannot block on a full pipe.
+                    var outputTask = proc.StandardOutput.ReadToEndAsync();
+                    proc.BeginErrorReadLine();
+                    if (!proc.WaitForExit(15000))
+                        proc.Kill();
                     if (proc.HasExited)
                     {
                         if (proc.ExitCode == 0)
                         {
-                            var output = proc.StandardOutput.ReadToEnd();
+                            var output = outputTask.Result;
 
                             XmlNamespaceManager nsMgr = new(new NameTable());
                             nsMgr.AddNamespace("ns", "http://www.lanmeria.de/2023/XML/KA/ERPBundle/XMLOut");
@@ -242,6 +247,12 @@ namespace TI.Pages
                     {
 
                         string data_json = await ProxyClientFactory.Instance.CurrentClient.GetERPbyWPAsync(PrescriptionStatus.Live);
+                        // Null when the proxy is not connected.
+                        if (data_json == null)
+                        {
+                            MessageBox.Show("Fehler beim Stornieren des Vorgangs.\r\nKeine Verbindung mit der TI.");
+                            return;
+                        }
                         var erpDataItems = JsonConvert.DeserializeObject<List<ERPData>>(data_json);
                         // If no entry matches the group, nothing is cancelled and the success
                         // message is shown with an empty list.

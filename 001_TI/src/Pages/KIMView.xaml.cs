@@ -77,6 +77,9 @@ namespace TI.Pages
             // Disabled until RunWorkerCompleted re-enables it, so a second send/receive cannot
             // start while one is running.
             this.btnSendReceive.IsEnabled = false;
+            // The worker iterates a copy taken here, as a refresh on the UI thread may replace the
+            // accounts meanwhile.
+            var accounts = DataC.Accounts.ToList();
             BackgroundWorker worker = new BackgroundWorker();
             worker.WorkerReportsProgress = true;
             worker.DoWork += new DoWorkEventHandler(
@@ -92,17 +95,17 @@ namespace TI.Pages
                     DataC.Status.ProgressValue = 0;
                     int loopCnt = 0;
                     args.Result = true;
-                    foreach (MailViewAccount acc in DataC.Accounts)
+                    foreach (MailViewAccount acc in accounts)
                     {
                         DataC.Status.StatusText = "Abruf von Konto " + acc.KimAccount.KimAddress;
 
                         var result = ProxyClientFactory.Instance.CurrentClient.SendReceiveMailsForAccount(acc.KimAccount.AccountId);
                         // An unknown status appends its text without the " / " separator that
-                        // other account errors get, and it does not clear args.Result, so the
-                        // completion handler may still wipe the error text.
+                        // other account errors get.
                         if (result.StatusCode == Lanmeria.TIProxyService.Lib.ENUM.KimStatusCode._UNKNOWN)
                         {
                             DataC.Status.ErrorText += "Senden/Empfangen nicht möglich!";
+                            args.Result = false;
                         }
                         else if ((int)result.StatusCode < 1)
                         {
@@ -138,16 +141,17 @@ namespace TI.Pages
 
                         }
 
-                        (s as BackgroundWorker).ReportProgress(100 * (++loopCnt) / DataC.Accounts.Count);
+                        (s as BackgroundWorker).ReportProgress(100 * (++loopCnt) / accounts.Count);
 
 
                     }
                 }
                 catch (Exception ex)
                 {
-                    // The exception is caught here, so args.Error stays null and args.Result keeps
-                    // whatever value it had when the exception was thrown.
+                    // The exception is caught here, so args.Error stays null; the result is set
+                    // to false so the completion handler keeps the error text.
                     DataC.Status.ErrorText = ex.Message;
+                    args.Result = false;
                 }
 
             });
@@ -156,8 +160,7 @@ namespace TI.Pages
             delegate (object s, RunWorkerCompletedEventArgs args)
             {
                 DataC.Status.ProgressValue = 0;
-                // When every account succeeded, status and error text are cleared, including
-                // anything written earlier by the catch block if the flag was still true.
+                // When every account succeeded, status and error text are cleared.
                 if ((bool)args.Result)
                 {
                     DataC.Status.StatusText = "";
@@ -182,9 +185,14 @@ namespace TI.Pages
 
         private void SendNewMail(DTO_KimMailMessage mailMessage)
         {
+            // CurrentAccount is only set once a folder has been selected in the tree.
+            if (this.DataC.CurrentAccount == null)
+            {
+                DataC.Status.ErrorText = "Bitte zuerst einen Ordner eines Kontos auswählen!";
+                return;
+            }
             MailViewEdit editDlg = new MailViewEdit();
             editDlg.Owner = Application.Current.MainWindow;
-            // CurrentAccount is only set once a folder has been selected in the tree.
             editDlg.MailData.KimAccountBase = this.DataC.CurrentAccount.KimAccount;
             if (mailMessage != null)
             {

@@ -27,7 +27,7 @@ namespace TI.Pages
 
         /// <summary>
         /// Returns true only when the cached file exists and its length equals the attachment's
-        /// declared Size. An earlier cached copy is reused without downloading it again.
+        /// declared Size. An earlier cached copy of that size is reused without downloading it again.
         /// </summary>
         private bool DownloadAttachment(DTO_KimMailAttachment mailAttachment, out string tempfile)
         {
@@ -55,7 +55,7 @@ namespace TI.Pages
                     tempfile = "";
                     return false;
                 }
-                if (!File.Exists(tempfile))
+                if (!File.Exists(tempfile) || new FileInfo(tempfile).Length != mailAttachment.Size)
                 {
                     DownloadAttachmentResult result = TI.ProxyClientFactory.Instance.CurrentClient.DownloadAttachment(mailAttachment.AttachmentID);
                     // Only the status code Mail_DownloadAnhang together with non-empty Base64 data
@@ -72,8 +72,7 @@ namespace TI.Pages
                 if (File.Exists(tempfile))
                 {
                     var fi = new FileInfo(tempfile);
-                    // A length mismatch counts as failure, but the file is left in place and will
-                    // be checked again on the next call.
+                    // A length mismatch counts as failure; the next call downloads the file again.
                     ret = fi.Length == mailAttachment.Size;
                 }
 
@@ -104,6 +103,10 @@ namespace TI.Pages
                             System.Diagnostics.Process.Start(tempfile);
                         }
                     }
+                    else if (item != null)
+                    {
+                        MessageBox.Show("Fehler beim öffnen der Anlage!");
+                    }
                 }
             }
             catch (Exception ex)
@@ -120,36 +123,47 @@ namespace TI.Pages
         {
             await Dispatcher.BeginInvoke(new Action(() =>
             {
-                var dlg = new System.Windows.Forms.FolderBrowserDialog();
-                dlg.Description = "Anlage(n) speicher unter...";
-                dlg.SelectedPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-                if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                try
                 {
-                    foreach (var selectedItem in lvAttachments.SelectedItems)
+                    var dlg = new System.Windows.Forms.FolderBrowserDialog();
+                    dlg.Description = "Anlage(n) speicher unter...";
+                    dlg.SelectedPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                    if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
-                        var item = selectedItem as DTO_KimMailAttachment;
-                        if (DownloadAttachment(item, out string tempfile))
+                        foreach (var selectedItem in lvAttachments.SelectedItems)
                         {
-                            if (File.Exists(tempfile))
+                            var item = selectedItem as DTO_KimMailAttachment;
+                            if (DownloadAttachment(item, out string tempfile))
                             {
-                                bool overwrite = true;
-                                string toCopy = Path.Combine( dlg.SelectedPath, Path.GetFileName(tempfile));
-                                // Answering No or Cancel skips only this file; the loop goes on
-                                // with the remaining attachments.
-                                if (File.Exists(toCopy))
+                                if (File.Exists(tempfile))
                                 {
-                                    if(MessageBox.Show(Application.Current.MainWindow, "Die Datei "  + toCopy + " ist bereits vorhanden, soll diese überschrieben werden?", "Datei überschreiben?", MessageBoxButton.YesNoCancel, MessageBoxImage.Question) == MessageBoxResult.Yes)
+                                    bool overwrite = true;
+                                    string toCopy = Path.Combine( dlg.SelectedPath, Path.GetFileName(tempfile));
+                                    // Answering No or Cancel skips only this file; the loop goes on
+                                    // with the remaining attachments.
+                                    if (File.Exists(toCopy))
+                                    {
+                                        if(MessageBox.Show(Application.Current.MainWindow, "Die Datei "  + toCopy + " ist bereits vorhanden, soll diese überschrieben werden?", "Datei überschreiben?", MessageBoxButton.YesNoCancel, MessageBoxImage.Question) == MessageBoxResult.Yes)
+                                        {
+                                            File.Copy(tempfile, toCopy, overwrite);
+                                        }                                    
+                                    }
+                                    else
                                     {
                                         File.Copy(tempfile, toCopy, overwrite);
-                                    }                                    
+                                    }
                                 }
-                                else
-                                {
-                                    File.Copy(tempfile, toCopy, overwrite);
-                                }
+                            }
+                            else
+                            {
+                                MessageBox.Show("Fehler beim Speichern der Anlage " + item?.Filename + "!");
                             }
                         }
                     }
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("Fehler beim Speichern der Anlage!\r\n" + ex.Message);
                 }
 
             }));

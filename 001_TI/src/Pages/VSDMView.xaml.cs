@@ -290,9 +290,9 @@ namespace TI.Pages
                         {
 
                             // A caller that passes bDefaultOnlinecheck = false forces a full
-                            // online check in USER mode. This overrides whatever the prompt above
+                            // online check in every mode. This overrides whatever the prompt above
                             // decided, unless the user cancelled.
-                            if (!bDefaultOnlinecheck && ClientSettings.modeOnline_Check == ModeOnline_Check.USER)
+                            if (!bDefaultOnlinecheck)
                             {
                                 bReadOnlineReceipt = true;
                                 bPerformOnlineCheck = true;
@@ -309,13 +309,16 @@ namespace TI.Pages
                                 wd = WaitDlg.ShowWaitDlg(Application.Current.MainWindow, "Onlineprüfung der Karte wird durchgeführt.", "Eine Onlineprüfung der Karte von\r\n" + cardtoread.Name + " ist erforderlich\r\n\r\nBitte um ein wenig Geduld.");
                             else wd = WaitDlg.ShowWaitDlg(Application.Current.MainWindow, "Karte wird gelesen.", "Die Kartendaten werden von der\r\nKarte des Patienten " + cardtoread.Name + " eingelesen.\r\n\r\nBitte um ein wenig Geduld.");
 
-                            // The wait dialog is closed only after the call returns normally. If
-                            // the call throws, control jumps to the outer catch and the dialog is
-                            // not closed here.
-                            sResult = await ProxyServiceClient.ConnectorReadCardAsync(parameters);
-
-                            if (wd != null)
-                                wd.Close();
+                            // The wait dialog is closed once the call returns or throws.
+                            try
+                            {
+                                sResult = await ProxyServiceClient.ConnectorReadCardAsync(parameters);
+                            }
+                            finally
+                            {
+                                if (wd != null)
+                                    wd.Close();
+                            }
 
                             // A response that is not ReadVSDResponse, or one marked not valid,
                             // goes to the error branch below. The same happens for a null
@@ -468,13 +471,16 @@ namespace TI.Pages
                                                     sDetails += "\r\nHandlungsanweisung: \r\n\r\n" + haw + "\r\n";
                                             }
                                             // Only exactly one entry with code 3001 asks about a
-                                            // new read. Yes returns at once without starting a new
-                                            // read, and any other answer falls through to the
-                                            // warning below.
+                                            // new read. Yes starts a new read with online check,
+                                            // and any other answer falls through to the warning
+                                            // below.
                                             if (err?.FaultEx.detail?.Trace.Where(x => x.Code == "3001").Count() == 1)
                                             {
                                                 if (MessageBox.Show(Application.Current.MainWindow, sDetails + "\r\n\r\nKarte muss mit Onlineprüfung erneut gelesen werden, Soll dies jetzt durchgeführt werden?", "Lesefehler!", MessageBoxButton.YesNoCancel, MessageBoxImage.Question) == MessageBoxResult.Yes)
+                                                {
+                                                    ReadCard(cardtoread, savedcarddata, false);
                                                     return;
+                                                }
                                             }
                                             // The hint is added when at least one entry has code
                                             // 3039 or 3040.
@@ -645,6 +651,8 @@ namespace TI.Pages
                         {
                             CardDataItem cd = (CardDataItem)dgPatienten.SelectedItem;
                             var cardData = await ProxyServiceClient.ReadCardDataAsync(cd.Versichertennummer);
+                            if (cardData == null)
+                                throw new Exception("Keine EGK-Daten zur Versicherten-ID " + cd.Versichertennummer + " gefunden!");
                             using (MailslotClient mailslotClient = new MailslotClient(IPCName))
                             {
                                 string s = JsonConvert.SerializeObject(cardData);
@@ -676,6 +684,8 @@ namespace TI.Pages
                         {
                             CardDataItem cd = (CardDataItem)dgPatienten.SelectedItem;
                             var cardData = await ProxyServiceClient.ReadCardDataAsync(cd.Versichertennummer);
+                            if (cardData == null)
+                                throw new Exception("Keine EGK-Daten zur Versicherten-ID " + cd.Versichertennummer + " gefunden!");
                             string s = JsonConvert.SerializeObject(cardData);
 
                             File.WriteAllText(DataFileName, s);
@@ -686,7 +696,7 @@ namespace TI.Pages
                 }
                 catch (Exception ex)
                 {
-                    // A failed file handover is only logged and not shown to the user.
+                    MessageBox.Show("Fehler! Kartendaten wurden nicht übergeben.\r\n" + ex.Message, "Fehler bei Kartendatenübergabe", MessageBoxButton.OK, MessageBoxImage.Error);
                     Log.Error(ex, "Fehler bei Kartendatenübergabe");
                 }
             }
@@ -819,8 +829,8 @@ namespace TI.Pages
             }
             // Perform filtering. 
             return cd.Name.ToLower().StartsWith(SearchText.ToLower())
-                || cd.Vornamen.ToLower().StartsWith(SearchText.ToLower())
-                || cd.Versichertennummer.ToLower().StartsWith(SearchText.ToLower());
+                || cd.Vornamen?.ToLower().StartsWith(SearchText.ToLower()) == true
+                || cd.Versichertennummer?.ToLower().StartsWith(SearchText.ToLower()) == true;
         }
         #endregion //EventHandling
     }

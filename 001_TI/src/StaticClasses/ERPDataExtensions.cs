@@ -10,7 +10,8 @@ namespace TI.StaticClasses
     {
         /// <summary>
         /// Returns (family name, first given name) of the first Patient in the FHIR XML bundle. It
-        /// returns (null, null) when there is no data or the bundle is empty.
+        /// returns (null, null) when there is no data or the bundle is empty, and null for a name
+        /// part the bundle lacks, such as a missing Patient or name entry.
         /// </summary>
         public static (string, string) Patient(this ERPData value)
         {
@@ -21,7 +22,8 @@ namespace TI.StaticClasses
 				var bundle = parser.Parse<Bundle>(xml);
 				var patientsR = bundle.GetResources().Where(x => x.TypeName == "Patient");
 				var patient = patientsR.FirstOrDefault() as Patient;
-                return (patient.Name.FirstOrDefault().Family, patient.Name.FirstOrDefault().Given.FirstOrDefault());
+				var name = patient?.Name.FirstOrDefault();
+                return (name?.Family, name?.Given.FirstOrDefault());
             }
             return (null, null);
         }

@@ -59,6 +59,7 @@ namespace TI.StaticClasses
             RegistryKey mykey = Registry.CurrentUser.OpenSubKey("SOFTWARE\\LanmeRia\\TI\\Window\\" + tag + "\\", false);
             if (mykey == null) return;
             var reg = mykey.GetValue("Bounds")?.ToString();
+            mykey.Close();
             if (reg == null) return;
             var json = JsonConvert.DeserializeObject<WindowBounds>(reg);
 
@@ -69,16 +70,13 @@ namespace TI.StaticClasses
             if (json.Height >= 0) window.Height = json.Height;
             if (json.Width >= 0) window.Width = json.Width;
             bool bScreenTop = window.Top >= SystemParameters.VirtualScreenTop &&
-                window.Top <= SystemParameters.VirtualScreenHeight;
+                window.Top <= SystemParameters.VirtualScreenTop + SystemParameters.VirtualScreenHeight;
             bool bScreenLeft = window.Left >= SystemParameters.VirtualScreenLeft &&
-                window.Left <= SystemParameters.VirtualScreenWidth;
+                window.Left <= SystemParameters.VirtualScreenLeft + SystemParameters.VirtualScreenWidth;
 
             // Check window bounds. If off screen set to top left
             if (!bScreenTop) window.Top = 0;
             if (!bScreenLeft) window.Left = 0;
-
-
-            mykey.Close();
         }
 
         /// <summary>

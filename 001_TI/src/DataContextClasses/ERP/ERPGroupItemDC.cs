@@ -124,12 +124,12 @@ namespace TI.DataContextClasses.ERP
         }
         else
         {
-          // This branch also runs when result is null, so it needs result.value.Error to be
-          // present.
-          HBAStatus = "Signatur-Modus: " + result.value.Error.FaultMessage;
+          // This branch also runs when result is null or carries no error object.
+          string faultMessage = result?.value?.Error?.FaultMessage ?? result?.error?.FaultMessage ?? "keine gültige Antwort";
+          HBAStatus = "Signatur-Modus: " + faultMessage;
           // This fault text counts as a valid card: the comfort status query is turned off, but
           // the card can still sign.
-          if (result.value.Error.FaultMessage.Contains ("Abfrage der Komfortsignatur deaktiviert"))
+          if (faultMessage.Contains ("Abfrage der Komfortsignatur deaktiviert"))
           {
             HBAStatus = "Abfrage der Komfortsignatur deaktiviert";
             HBAValid = true;

@@ -11,7 +11,7 @@ namespace TI.DataContextClasses.ERP
     private ObservableCollection<ERPGroupItemDC> erpdataitems;
     public ERPViewDC ()
     {
-      erpdataitems = new ObservableCollection<ERPGroupItemDC> ();
+      ERPDataItems = new ObservableCollection<ERPGroupItemDC> ();
     }
 
     /// <summary>

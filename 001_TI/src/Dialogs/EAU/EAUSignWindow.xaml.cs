@@ -30,8 +30,8 @@ namespace TI.Dialogs.EAU
         public string EAUIPCName { get; set; }
         private string receiverik = "";
         /// <summary>
-        /// Set to false as soon as a send starts, so Window_Closing does not replace the send
-        /// result with an abort result.
+        /// Set to false as soon as a send starts or an error result is written, so Window_Closing
+        /// does not replace that result with an abort result.
         /// </summary>
         private bool cancel = true;
 
@@ -154,7 +154,7 @@ namespace TI.Dialogs.EAU
                 }
                 await Task.Delay(250);
                 cnt--;
-                if (cnt <= 0)
+                if (cnt <= 0 && connected != true)
                 {
                     connected = false;
                     break;
@@ -278,13 +278,15 @@ namespace TI.Dialogs.EAU
 
                         try
                         { 
-                            // Validation only; on failure an error result is written, but the send
-                            // button stays usable with the same bytes.
+                            // Validation only; on failure an error result is written and sending
+                            // is disabled.
                             EAUBundleBase.ParseBundle(bundlexml);
                         }
                         catch (Exception ex)
                         {
                             Log.Error(ex, "Error in Bundle.xml");
+                            cancel = false;
+                            btnSignAndSend.IsEnabled = false;
                             WriteResult("Fehler", "Error in Bundle.xml", 11338028, null);
                             wbEAUConntent.NavigateToString("<html><body><h1>Fehler! Bundle.xml fehlerhaft. EAU konnte nicht geladen werden!</h1></body></html>");
                         }
@@ -294,10 +296,11 @@ namespace TI.Dialogs.EAU
                 else
                 {
                     Log.Error("No TIProxyConnection");
+                    cancel = false;
                     WriteResult("Fehler", "No TIProxyConnection", 11337928, null);
                     wbEAUConntent.NavigateToString("<html><body><h1>Keine Verbindung mit der TI möglich. Programm wird beendet!</h1></body></html>");
-                    // Ends the whole application after the error has been reported. Closing then
-                    // fires with cancel still true, which writes the abort result over this one.
+                    // Ends the whole application after the error has been reported; cancel is
+                    // false, so closing keeps this result.
                     System.Windows.Application.Current.Shutdown(0);
                 }
 
@@ -306,7 +309,17 @@ namespace TI.Dialogs.EAU
             catch (Exception ex)
             {
                 Log.Error(ex, "Exception: Window_Loaded: EAUIPC");
-                WriteResult("Fehler", "Exception: Window_Loaded: EAUIPC", 11337828, null);
+                cancel = false;
+                btnSignAndSend.IsEnabled = false;
+                try
+                {
+                    WriteResult("Fehler", "Exception: Window_Loaded: EAUIPC", 11337828, null);
+                }
+                catch (Exception wex)
+                {
+                    // The shared memory block itself may be missing; nothing can be reported then.
+                    Log.Error(wex, "Exception: Window_Loaded: WriteResult");
+                }
             }
         }
 

@@ -29,8 +29,8 @@ namespace TI.Dialogs.ERP
         public string EAUIPCName { get; set; }
         private string receiverik = "";
         /// <summary>
-        /// Stays true until a send is attempted, so closing the window in any other state reports a
-        /// user abort to the calling program.
+        /// Stays true until an error result is written, so closing the window in any other state
+        /// reports a user abort to the calling program.
         /// </summary>
         private bool cancel = true;
 
@@ -53,8 +53,8 @@ namespace TI.Dialogs.ERP
          
         /// <summary>
         /// Writes one status record into the result area named by the shared header. It opens the
-        /// block by EAUIPCName, so the calling program must still hold it open. Any failure is
-        /// rethrown to the caller.
+        /// block by EAUIPCName, so the calling program must still hold it open. A failure is only
+        /// logged, since there is nowhere left to report it.
         /// </summary>
         private void WriteResult(string statustext, string exceptiontext, int statuscode, List< ResultFileDef> resultfiles)
         {
@@ -87,8 +87,7 @@ namespace TI.Dialogs.ERP
             }
             catch (Exception ex)
             {
-
-                throw;
+                Log.Error(ex, "Error in WriteResult");
             }
         }
 
@@ -162,8 +161,7 @@ namespace TI.Dialogs.ERP
         {
             if (cancel == true)
             {
-                // Only reached if no send was attempted. A send that fails or succeeds has already
-                // reported its own result.
+                // Only reached if no error result has been written yet.
                 WriteResult("Fehler", "Der Signaturvorgang wurde durch den Anwender abgebrochen", 11338228, null);
             }
         }
@@ -193,7 +191,7 @@ namespace TI.Dialogs.ERP
                 // least 250 ms.
                 await Task.Delay(250);
                 cnt--;
-                if (cnt <= 0)
+                if (cnt <= 0 && connected != true)
                 {
                     connected = false;
                     break;
@@ -205,7 +203,7 @@ namespace TI.Dialogs.ERP
 
         /// <summary>
         /// async void: exceptions after the first await would be lost, so the whole body is wrapped
-        /// and reported via WriteResult. If WriteResult itself throws there, nothing catches it.
+        /// and reported via WriteResult, which does not throw.
         /// </summary>
         private async void Window_Loaded(object sender, RoutedEventArgs e)
         {
@@ -261,6 +259,7 @@ namespace TI.Dialogs.ERP
                         catch (Exception ex)
                         {
                             Log.Error(ex, "Error in Bundle.xml");
+                            cancel = false;
                             WriteResult("Fehler", "Error in Bundle.xml", 11338028, null);
                             wbEAUConntent.NavigateToString("<html><body><h1>Fehler! Bundle.xml fehlerhaft. EAU konnte nicht geladen werden!</h1></body></html>");
                         }
@@ -270,11 +269,11 @@ namespace TI.Dialogs.ERP
                 else
                 {
                     Log.Error("No TIProxyConnection");
+                    cancel = false;
                     WriteResult("Fehler", "No TIProxyConnection", 11337928, null);
                     wbEAUConntent.NavigateToString("<html><body><h1>Keine Verbindung mit der TI möglich. Programm wird beendet!</h1></body></html>");
                     // Shuts down the whole application, not just this dialog, after the failure
-                    // has been reported. Closing then still fires Closing, where a second abort
-                    // result may overwrite this one.
+                    // has been reported; cancel is false, so Closing keeps this result.
                     System.Windows.Application.Current.Shutdown(0);
                 }
 
@@ -283,6 +282,7 @@ namespace TI.Dialogs.ERP
             catch (Exception ex)
             {
                 Log.Error(ex, "Exception: Window_Loaded: EAUIPC");
+                cancel = false;
                 WriteResult("Fehler", "Exception: Window_Loaded: EAUIPC", 11337828, null);
             }
         }

@@ -80,34 +80,48 @@ namespace TI.Dialogs.KIM
             {
                 cLog.Debug("btnAccountDataSave_Click");
                 // The save button passes the list's selected item; with nothing selected this is
-                // null, and the resulting exception is swallowed.
+                // null, and the resulting exception is logged and shown.
                 var dckim = (DataContextClasses.KIM.KimAccountViewDC.DCKimAccount)((System.Windows.Controls.Button)sender).CommandParameter;
                 if (dckim.KimAccountDataChanged == true)
                 {
                     var dkim = dckim.KimAccount;
                     var result = ProxyClientFactory.Instance.CurrentClient.UpdateKimAccount(dkim);
                     cLog.Debug("btnAccountDataSave_Click: UpdateKimAccount -> {0}", result);
+                    if (result.StatusCode <= Lanmeria.TIProxyService.Lib.ENUM.KimStatusCode.ResultOk)
+                    {
+                        MessageBox.Show("Fehler beim Speichern!\r\n" + result.Status + "\r\n" + result.ExceptionText);
+                        return;
+                    }
                     dckim.KimAccountDataChanged = false;
                 }
                 if (dckim.KimAccountPasswordChanged == true)
                 {
                     // NetworkCredential turns the SecureString password into plain text for the
                     // call.
-                    ProxyClientFactory.Instance.CurrentClient.SetKimAccountPassword(dckim.KimAccount.AccountId, new NetworkCredential("", dckim.KimAccountPassword).Password);
+                    var pwResult = ProxyClientFactory.Instance.CurrentClient.SetKimAccountPassword(dckim.KimAccount.AccountId, new NetworkCredential("", dckim.KimAccountPassword).Password);
+                    if (pwResult.StatusCode <= Lanmeria.TIProxyService.Lib.ENUM.KimStatusCode.ResultOk)
+                    {
+                        MessageBox.Show("Fehler beim Speichern!\r\n" + pwResult.Status + "\r\n" + pwResult.ExceptionText);
+                        return;
+                    }
                     dckim.KimAccountPasswordChanged = false;
                 }
                 // Change flags are reset only after both updates have been sent.
                 dckim.KimAccountChanged = false;
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                cLog.Error(ex, "btnAccountDataSave_Click");
+                MessageBox.Show("Fehler beim Speichern!\r\n" + ex.Message);
             }
         }
 
         private void cmiLbAccount_WPRemove_Click(object sender, RoutedEventArgs e)
         {
-            // Uses the current selection; a null selection throws here.
+            // Uses the current selection; with nothing selected there is nothing to remove.
             var dckim = (DataContextClasses.KIM.KimAccountViewDC.DCKimAccount)lbAccounts.SelectedItem;
+            if (dckim == null)
+                return;
             ProxyClientFactory.Instance.CurrentClient.RemoveKimAccount(dckim.KimAccount.AccountId);
             LoadAccountData();
         }

@@ -40,7 +40,7 @@ namespace TI.Dialogs.KIM
             {
                 // The lambda is async void, so the outer await only covers the queueing of the
                 // work; the outer catch therefore cannot see exceptions thrown by the search
-                // itself.
+                // itself, so the lambda catches them on its own.
                 await Dispatcher.BeginInvoke(new System.Action(async () =>
                 {
                     try
@@ -67,6 +67,10 @@ namespace TI.Dialogs.KIM
                             // status is shown.
                             DataContextClass.ErrorText = !string.IsNullOrEmpty(result.ExceptionText) ? result.ExceptionText : result.Status;
                         }
+                    }
+                    catch (System.Exception ex)
+                    {
+                        DataContextClass.ErrorText = ex.Message;
                     }
                     finally
                     {

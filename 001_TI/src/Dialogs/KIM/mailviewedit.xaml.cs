@@ -38,7 +38,7 @@ namespace TI.Dialogs.KIM
 
         /// <summary>
         /// Holds only the path; the file itself is read when the mail is sent, so it must still
-        /// exist at that time or it is skipped without notice.
+        /// exist at that time or the send stops with a message.
         /// </summary>
         internal class Attachment
         {
@@ -97,11 +97,12 @@ namespace TI.Dialogs.KIM
                     return address;
                 }
                 // Every edit of the text starts a new background check. Earlier checks are not
-                // cancelled, so if results come back out of order the last one to finish decides
-                // IsValid and KimAddress.
+                // cancelled, but their results are dropped once the text has changed; until the
+                // check of the new text is done, the previous address is not kept for sending.
                 set
                 {
                     address = value;
+                    KimAddress = null;
                     CheckKimAddress(address);
                     if (PropertyChanged != null)
                     {
@@ -144,8 +145,11 @@ namespace TI.Dialogs.KIM
                         };
                         worker.RunWorkerCompleted += (x, y) =>
                         {
-                            // When the call throws, IsValid stays at Pending and KimAddress stays
-                            // unchanged.
+                            // A result for a text that has been edited since is stale and dropped.
+                            if (kimAdress != address)
+                            {
+                                return;
+                            }
                             if (y.Error == null)
                             {
                                 CheckKimAdressResult result = (CheckKimAdressResult)y.Result;
@@ -177,6 +181,12 @@ namespace TI.Dialogs.KIM
                                     KimAddress = null;
                                 }
                             }
+                            else
+                            {
+                                // When the call throws, the address is unverified and not sent.
+                                IsValid = RecipientAddressCheck.addressCheckLDAPFailure;
+                                KimAddress = null;
+                            }
                         };
                         worker.RunWorkerAsync();
                     }
@@ -189,6 +199,7 @@ namespace TI.Dialogs.KIM
                 else
                 {
                     IsValid = RecipientAddressCheck.addressCheckFormatFailure;
+                    KimAddress = null;
                 }
             }
 
@@ -247,14 +258,30 @@ namespace TI.Dialogs.KIM
                 MailId = kimMailMessage.MailId;
                 Subject = kimMailMessage.Subject;
                 BodyText = kimMailMessage.Body;
-                // Only the To list is loaded; Cc and Bcc keep their single empty entry. If
-                // RecipientAddress is null, the empty To entry stays as well.
+                // If RecipientAddress is null, the empty To entry stays; Cc and Bcc keep their
+                // single empty entry when the message has none.
                 if (kimMailMessage.RecipientAddress != null)
                 {
                     Recipients.Clear();
                     foreach (DTO_KimAddress r in kimMailMessage.RecipientAddress)
                     {
                         Recipients.Add(new Recipient(r.Address, r.DisplayName, RecipientAddressCheck.NotDef));
+                    }
+                }
+                if (kimMailMessage.CCAddress?.Count > 0)
+                {
+                    Cc.Clear();
+                    foreach (DTO_KimAddress r in kimMailMessage.CCAddress)
+                    {
+                        Cc.Add(new Recipient(r.Address, r.DisplayName, RecipientAddressCheck.NotDef));
+                    }
+                }
+                if (kimMailMessage.BCCAddress?.Count > 0)
+                {
+                    Bcc.Clear();
+                    foreach (DTO_KimAddress r in kimMailMessage.BCCAddress)
+                    {
+                        Bcc.Add(new Recipient(r.Address, r.DisplayName, RecipientAddressCheck.NotDef));
                     }
                 }
 
@@ -306,9 +333,8 @@ namespace TI.Dialogs.KIM
 
         private void lvAttachments_Drop(object sender, DragEventArgs e)
         {
-            // "FileNameW" is the Unicode file-name format. The cast returns null if the drop
-            // carries no files, and files.Length then throws.
-            string[] files = ((string[])e.Data.GetData("FileNameW"));
+            // FileDrop carries every dropped file; a drop without files gives an empty list.
+            string[] files = ((string[])e.Data.GetData(DataFormats.FileDrop)) ?? new string[0];
             for (int i = 0; i < files.Length; i++)
             {
                 string fn = files[i];
@@ -347,13 +373,22 @@ namespace TI.Dialogs.KIM
                             byte[] ByteArray = File.ReadAllBytes(a.FileName);
                             attachment.DataBase64 = Convert.ToBase64String(ByteArray);
                             attachment.Size = ByteArray.Length;
-                            // The upload result is not checked, so a failed upload does not stop
-                            // the send.
-                            ProxyClientFactory.Instance.CurrentClient.UploadAttachment(attachment);
+                            // A failed upload stops the send; the draft stays saved.
+                            UploadAttachmentResult upload = ProxyClientFactory.Instance.CurrentClient.UploadAttachment(attachment);
+                            if (upload.StatusCode < KimStatusCode.ResultOk)
+                            {
+                                MessageBox.Show("Fehler beim senden!\r\n" + attachment.Filename + "\r\n" + upload.Status + "\r\n" + upload.ExceptionText);
+                                return;
+                            }
+                        }
+                        else
+                        {
+                            MessageBox.Show("Fehler beim senden!\r\n" + a.FileName + " nicht gefunden.");
+                            return;
                         }
                     }
                     // The status must be readyToSend before SendMail is called. If either step
-                    // fails without a message, the window stays open and the draft stays saved.
+                    // fails, a message is shown, the window stays open and the draft stays saved.
                     var check = ProxyClientFactory.Instance.CurrentClient.SetMailStatus(result.MailMessage.MailId, KimMailMessageStatus.readyToSend);
                     if (check.StatusCode == KimStatusCode.mailStatusSet)
                     {
@@ -367,11 +402,19 @@ namespace TI.Dialogs.KIM
                             MessageBox.Show("Fehler beim senden!\r\n" + sendResult.Status + "\r\n" + sendResult.ExceptionText);
                         }
                     }
+                    else
+                    {
+                        MessageBox.Show("Fehler beim senden!\r\n" + check.Status + "\r\n" + check.ExceptionText);
+                    }
 
                 }
+                else
+                {
+                    MessageBox.Show("Fehler beim senden!\r\n" + result.Status + "\r\n" + result.ExceptionText);
+                }
             }
-            catch (Exception)
-            { throw; }
+            catch (Exception ex)
+            { MessageBox.Show("Fehler beim senden!\r\n" + ex.Message); }
         }
 
         private void btnKimAddressSearch_Click(object sender, RoutedEventArgs e)
@@ -398,7 +441,14 @@ namespace TI.Dialogs.KIM
             if (selectedvalue != null)
             {
                 // Opens the file in the program the shell associates with it.
-                Process.Start(((Attachment)selectedvalue).FileName);
+                try
+                {
+                    Process.Start(((Attachment)selectedvalue).FileName);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message);
+                }
             }
         }
 
@@ -416,16 +466,14 @@ namespace TI.Dialogs.KIM
 
         private void miNeueDateiAnlage_Click(object sender, RoutedEventArgs e)
         {
-            OpenFileDialog openFileDialog = new OpenFileDialog();
+            OpenFileDialog openFileDialog = new OpenFileDialog() { Multiselect = true };
             if (openFileDialog.ShowDialog() == true)
             {
                 string[] files = openFileDialog.FileNames;
                 for (int i = 0; i < files.Length; i++)
                 {
                     string fn = files[i];
-                    // Checks openFileDialog.FileName, which is only the first selected file, and
-                    // not fn.
-                    if (File.Exists(openFileDialog.FileName) && MailData.Attachments.Where(x => x.FileName == fn).Count() == 0)
+                    if (File.Exists(fn) && MailData.Attachments.Where(x => x.FileName == fn).Count() == 0)
                     {
                         MailData.Attachments.Add(new Attachment() { FileName = fn });
                         

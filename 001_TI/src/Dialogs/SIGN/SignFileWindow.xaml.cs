@@ -48,7 +48,7 @@ namespace TI.Dialogs.SIGN
                     connected = ProxyClientFactory.Instance.CurrentClient.Serviceconnected();
                 }
                 await Task.Delay(250);
-                if (--cnt <= 0)
+                if (--cnt <= 0 && !connected)
                 {
                     connected = false;
                     break;
@@ -176,7 +176,9 @@ namespace TI.Dialogs.SIGN
                 {
                     Log.Error("No TIProxyConnection");
                     wbContent.NavigateToString($"<html><body><h1>Keine Verbindung mit der TI möglich. Programm wird beendet!</h1></body></html>");
-                    // Closing here leaves the parameter file unchanged.
+                    // The connection error is written back to the parameter file before closing.
+                    sfp.SignError = new SignError() { Ok = false, StatusCode = -2, ExceptionText = "Die Verbindung mit der TI konnte nicht hergestellt werden!" };
+                    File.WriteAllText(SignFileParamFile, JsonConvert.SerializeObject(sfp, Formatting.Indented));
                     this.Close();
                 }
             }
@@ -212,7 +214,8 @@ namespace TI.Dialogs.SIGN
                         }
                     }
 
-                    var sfr = await ProxyClientFactory.Instance.CurrentClient.SignFiles(sfp, cardhandle);
+                    // Null means the connection is gone; it is reported like a failed call.
+                    var sfr = await ProxyClientFactory.Instance.CurrentClient.SignFiles(sfp, cardhandle) ?? throw new InvalidOperationException("Die Verbindung mit der TI konnte nicht hergestellt werden!");
                     if (sfr != null)
                     {
                         if (sfr.StatusCode == 0)
@@ -238,6 +241,9 @@ namespace TI.Dialogs.SIGN
             catch (Exception ex)
             {
                 Log.Error(ex, "Error in Sign");
+                // The failure is written back to the parameter file, so the caller can read it.
+                sfp.SignError = new SignError() { Ok = false, StatusCode = -1, ExceptionText = ex.Message };
+                File.WriteAllText(SignFileParamFile, JsonConvert.SerializeObject(sfp, Formatting.Indented));
                 wbContent.NavigateToString($"<html><body><h1>Fehler! Bundle.xml fehlerhaft. EAU konnte nicht geladen werden!</h1></body></html>");
             }
             finally
